@@ -1,3 +1,6 @@
+using com.alremex.meat;
+using com.galvetia.multipacks.generic;
+
 namespace com.alremex.flappingbird
 {
 	/// <summary><para>This class acts as the starting point for the Movie instance in the Flapping Bird mini-game.</para></summary>

@@ -18,6 +18,23 @@ namespace com.alremex.meat
 		public const int POINTER_ENTER = 8;
 		public const int POINTER_EXIT = 16;
 
+		// The same events under the names the sprites and menus use: a touch moves only while it
+		// is down, so a move is a drag.
+		public const int RELEASED = POINTER_RELEASED;
+		public const int PRESSED = POINTER_PRESSED;
+		public const int MOVED = POINTER_MOVED;
+		public const int DRAGGED = POINTER_MOVED;
+		public const int OVER = POINTER_ENTER;
+		public const int POINTER_EVENT_RELEASE = POINTER_RELEASED;
+		public const int POINTER_EVENT_DRAG = POINTER_MOVED;
+		public const int POINTER_EVENT_PASSIVE_MOVE = POINTER_ENTER;
+		public const int POINTER_EVENT_OUT = POINTER_EXIT;
+		/// <summary>
+		/// A move over a sprite with no button or finger down (hover), which a touch platform does
+		/// not report.
+		/// </summary>
+		public const int POINTER_EVENT_MOVE = 32;
+
 		public int X; // x-coordinate of the event
 		public int Y; // y-coordinate of the event
 		public int PointerDownX; // x-coordinate of where pointer was pressed last

@@ -382,13 +382,13 @@ namespace com.alremex.meat {
         }
         
         /// <summary>
-        /// Multiplies the channels one by one, writes the result into t1 and returns t1.
+        /// Multiplies the channels one by one (255 standing for 1), writes the result into t1 and returns t1.
         /// </summary>
         private MEATColor MultiplyTints(MEATColor t1, MEATColor t2) {
-            t1.RedValue = t1.RedValue * t2.RedValue;
-            t1.GreenValue = t1.GreenValue * t2.GreenValue;
-            t1.BlueValue = t1.BlueValue * t2.BlueValue;
-            t1.AlphaValue = t1.AlphaValue * t2.AlphaValue;
+            t1.RedValue = (byte)(t1.RedValue * t2.RedValue / 255);
+            t1.GreenValue = (byte)(t1.GreenValue * t2.GreenValue / 255);
+            t1.BlueValue = (byte)(t1.BlueValue * t2.BlueValue / 255);
+            t1.AlphaValue = (byte)(t1.AlphaValue * t2.AlphaValue / 255);
             return t1;
         }      
         

@@ -400,7 +400,7 @@ namespace com.alremex.meat
 					}
 					motion = null;
 					hm = value;
-					hm.Initialize(this, com.alremex.meat.motion.Directions.Horizontal);
+					hm.Initialize(this, com.alremex.meat.Directions.Horizontal);
 				}
 			}
 		}
@@ -419,7 +419,7 @@ namespace com.alremex.meat
 					}
 					motion = null;
 					vm = value;
-					vm.Initialize(this, com.alremex.meat.motion.Directions.Vertical);
+					vm.Initialize(this, com.alremex.meat.Directions.Vertical);
 				}
 			}
 		}
@@ -442,7 +442,7 @@ namespace com.alremex.meat
 					hm = null;
 					vm = null;
 					motion = value;
-					motion.Initialize(this, com.alremex.meat.motion.Directions.All);
+					motion.Initialize(this, com.alremex.meat.Directions.All);
 				}
 			}
 		}

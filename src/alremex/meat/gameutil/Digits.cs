@@ -28,6 +28,11 @@ namespace com.alremex.meat.gameutil {
 		public const int RD = 2;
 		public const int TH = 3;
 
+		// Alignments about the location, the same values as the paragraph HALIGN_* values.
+		public const int NONE = 0;
+		public const int RIGHT = 1;
+		public const int CENTRE = 2;
+
 		public Digits(int numDigits, Actor a):this(0,0, numDigits, a) {
 		}
 

@@ -1,7 +1,7 @@
 using System;
 namespace com.alremex.meat.legacy
 {
-    using Directions = Linear.Directions;
+    using Directions = com.alremex.meat.Directions;
 
     /// <summary>
     /// Bounce utilizes fixed point velocity to have small acceleration.

@@ -1,5 +1,4 @@
 using System;
-using MEAT;
 
 namespace com.alremex.meat.legacy {
     /// <summary>
@@ -460,7 +459,7 @@ namespace com.alremex.meat.legacy {
 		public int calculateDistanceToZenith() {
 
 			if (fp_gravity == 0) {
-				Platform.Debug("No Gravity!!");
+				MEAT.Platform.Debug("No Gravity!!");
 				return int.MaxValue;
 			}
 			int total_distance = 0;

@@ -1,4 +1,3 @@
-using MEAT;
 
 namespace com.alremex.meat.legacy {
     public class Elipse : LegacyMotion {

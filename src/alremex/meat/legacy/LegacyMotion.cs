@@ -1,4 +1,3 @@
-using MEAT;
 
 namespace com.alremex.meat.legacy {
 	public abstract class LegacyMotion : com.alremex.meat.motion.Motion {
@@ -50,6 +49,27 @@ namespace com.alremex.meat.legacy {
 		public const byte DIE = 19;
 
 		public const byte STICK = 20;
+
+		// The names the menus use for the keys and values above.
+		public const byte SPEED = VELOCITY;
+		/// <summary>
+		/// The limit reached moving forward (positive speed), and moving back.
+		/// </summary>
+		public const byte EXPIRE_LOC = MAX_LIMIT;
+		public const byte EXPIRE_LOC_NEG = MIN_LIMIT;
+		public const byte LEFT = MIN_LIMIT;
+		public const byte RIGHT = MAX_LIMIT;
+		/// <summary>
+		/// What happens at a limit once the turns are used up: EXPIRE_LOC_MODE_LIMIT stops there,
+		/// WRAP wraps to the other limit (MSECS takes the same values).
+		/// </summary>
+		public const byte EXPIRE_LOC_MODE = MODE;
+		public const byte MSECS = MODE;
+		public const byte EXPIRE_LOC_MODE_LIMIT = STOP;
+		/// <summary>
+		/// Value of Motion.P_HV: no turns at the limits.
+		/// </summary>
+		public const int HV_HORIZONTAL = 0;
 
 		protected int mode, velocity, state, max_limit, min_limit;
 

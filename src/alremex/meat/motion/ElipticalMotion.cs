@@ -1,6 +1,4 @@
 using System;
-using com.alremex.meat.asset;
-using MEAT;
 
 namespace com.alremex.meat.motion {
     /// <summary>
@@ -60,9 +58,9 @@ namespace com.alremex.meat.motion {
             if (this.tween_velocity != null)
             {
                 // A velocity tween replaces the step size each frame before the step is added.
-                this.an = (float)this.tween_velocity.NextValue;
+                this.velocity = (float)this.tween_velocity.NextValue;
             }
-			pos[0] += an;				//Increase degree
+			pos[0] += velocity;				//Increase degree
             if (this.tween_position != null)
             {
                 // A position tween overrides the degree, so any velocity step added above is lost.

@@ -1,7 +1,6 @@
 using System;
 
 namespace com.alremex.meat.motion {
-    using MEAT;
 
     /// <summary>
     /// Base class for motion along one axis or both. For Horizontal and Vertical, pos[0] holds the
@@ -18,6 +17,12 @@ namespace com.alremex.meat.motion {
         protected int state;
         protected Directions direction;
         protected Motion next;
+
+        /// <summary>
+        /// Property key of the legacy motions: how many times the motion turns back at its
+        /// limits before the motion's mode applies (Bounce.MAX_BOUNCES).
+        /// </summary>
+        public const int P_HV = 10220222;
 
         /// <summary>
         /// The default range is the full int range, so motions have no effective limits until

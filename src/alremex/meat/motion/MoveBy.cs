@@ -1,7 +1,6 @@
 using System;
 
 namespace com.alremex.meat.motion {
-    using MEAT;
     using Microsoft.Xna.Framework;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 
 namespace com.alremex.meat.motion {
-    using MEAT;
 
     /// <summary>
     /// Eased move to a target through a Tween. With direction All, a partner Vertical MoveTo

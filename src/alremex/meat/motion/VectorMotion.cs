@@ -1,7 +1,6 @@
 using System;
 
 namespace com.alremex.meat.motion {
-    using MEAT;
 
     /// <summary>
     /// 2D motion along a velocity vector, with optional length acceleration, gravity added each

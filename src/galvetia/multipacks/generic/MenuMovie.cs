@@ -2470,13 +2470,13 @@ namespace com.galvetia.multipacks.generic {
 				if (menu_instructions == null || menu_instructions.Mode == MenuMovie.MENU_SCROLLING) {
 					Sprite button = (menu_instructions == null)?
 					current_scene:(menu_instructions.Button);
-					if (keyHeld(Sprite.UP) || keyHeld(KEY_NUM2) || touchscreen_up_held) {
+					if (keyHeld(Movie.UP) || keyHeld(KEY_NUM2) || touchscreen_up_held) {
 						// Scrolling moves one grid cell per tick and only happens when the text is
 						// taller than the screen less two cells. Top is clamped to GRID_SIZE.
 						if (instructions_text_height > Movie.height - GRID_SIZE * 2 && button.Top < GRID_SIZE) {
 							button.Top = System.Math.Min(button.Top + GRID_SIZE, GRID_SIZE);
 						}
-					} else if (keyHeld(Sprite.DOWN) || keyHeld(KEY_NUM8) || touchscreen_down_held) {
+					} else if (keyHeld(Movie.DOWN) || keyHeld(KEY_NUM8) || touchscreen_down_held) {
 						if (instructions_text_height > Movie.height - GRID_SIZE * 2 && button.Top + instructions_text_height > Movie.height - GRID_SIZE) {
 							// The lowest top keeps the text's end one cell above the screen
 							// bottom. At height 800, grid 24 and text 1200 tall, top ranges from
@@ -2486,10 +2486,10 @@ namespace com.galvetia.multipacks.generic {
 					}
 				}
 			} else if (mode == MenuMovie.MODE_OPTION_SELECT && VISIBLE_MENU_OPTIONS > - 1) {
-				if (keyHeld(Sprite.UP)) {
-				   	menu_options.keyDown(Sprite.UP);
-				} else if (keyHeld(Sprite.DOWN)) {
-					menu_options.keyDown(Sprite.DOWN);
+				if (keyHeld(Movie.UP)) {
+				   	menu_options.keyDown(Movie.UP);
+				} else if (keyHeld(Movie.DOWN)) {
+					menu_options.keyDown(Movie.DOWN);
 				}
 			}
 		}
@@ -2815,20 +2815,20 @@ namespace com.galvetia.multipacks.generic {
 				
 				case MODE_SELECT_LANGUAGE: 
 					if (MULTILINGUAL) {
-						if (action == Sprite.UP) {
+						if (action == Movie.UP) {
 							// Language selection wraps from the first entry to the last and back.
 							selected_language_index--;
 							if (selected_language_index < 0) {
 								selected_language_index = sprites_language_buttons.Size() - 1;
 							}
 							LanguageSelectionByIndex = selected_language_index;
-						} else if (action == Sprite.DOWN) {
+						} else if (action == Movie.DOWN) {
 							selected_language_index++;
 							if (selected_language_index == sprites_language_buttons.Size()) {
 								selected_language_index = 0;
 							}
 							LanguageSelectionByIndex = selected_language_index;
-						} else if (action == Sprite.FIRE) {
+						} else if (action == Movie.FIRE) {
 							endStateSelectLanguage();
 						}
 					}
@@ -2895,14 +2895,14 @@ namespace com.galvetia.multipacks.generic {
 				case MODE_INSTRUCTIONS: 
 					switch (action) {
 						
-						case Sprite.UP: 
-						case Sprite.DOWN: 
+						case Movie.UP: 
+						case Movie.DOWN: 
 						case KEY_NUM2: 
 						case KEY_NUM8: 
 							// scrolling is handled in loop()
 							break;
 						
-						case Sprite.RIGHT: 
+						case Movie.RIGHT: 
 						case KEY_NUM6: 
 							// Page turns wrap around at both ends. Any key not listed here leaves
 							// the page.
@@ -2915,7 +2915,7 @@ namespace com.galvetia.multipacks.generic {
 							showScrollArrows();
 							break;
 						
-						case Sprite.LEFT: 
+						case Movie.LEFT: 
 						case KEY_NUM4: 
 							if (instructions_page == 0) {
 								instructions_page = n_instructions - 1;
@@ -2943,7 +2943,7 @@ namespace com.galvetia.multipacks.generic {
 						if (menu.SelectedOptionID == OPTION_TOGGLE_MUSIC) {
 							switch (action) {
 								
-								case Sprite.LEFT: 
+								case Movie.LEFT: 
 									// Volume moves in steps of 10 and is shown as 0 to 10.
 									// Reaching 0 switches music off and returns early, so the
 									// options menu does not also get this key.
@@ -2962,7 +2962,7 @@ namespace com.galvetia.multipacks.generic {
 									saveHiscores();
 									break;
 								
-								case Sprite.RIGHT: 
+								case Movie.RIGHT: 
 									// Raising the volume caps it at 100 and always switches music
 									// on.
 									MUSIC_VOLUME += 10;
@@ -2979,7 +2979,7 @@ namespace com.galvetia.multipacks.generic {
 						} else if (menu.SelectedOptionID == OPTION_TOGGLE_FX) {
 							switch (action) {
 								
-								case Sprite.LEFT: 
+								case Movie.LEFT: 
 									FX_VOLUME -= 10;
 									if (FX_VOLUME <= 0) {
 										FX_VOLUME = 0;
@@ -2994,7 +2994,7 @@ namespace com.galvetia.multipacks.generic {
 									saveHiscores();
 									break;
 								
-								case Sprite.RIGHT: 
+								case Movie.RIGHT: 
 									FX_VOLUME += 10;
 									if (FX_VOLUME > 100) {
 										FX_VOLUME = 100;
@@ -3189,7 +3189,7 @@ namespace com.galvetia.multipacks.generic {
 				
 				case MODE_SPLASH_1: 
 				case MODE_SPLASH_2: 
-					keyDown(Sprite.FIRE);
+					keyDown(Movie.FIRE);
 					break;
 				
 				case ID_HIGHSCORES: 
@@ -3566,9 +3566,9 @@ namespace com.galvetia.multipacks.generic {
 					int dy = y - last_pointer_y;
 					if (System.Math.Abs(dx) > System.Math.Abs(dy) && System.Math.Abs(dx) > GRID_SIZE / 4 && ! swipe) {
 						if (dx > 0) {
-							keyDown(Sprite.LEFT);
+							keyDown(Movie.LEFT);
 						} else {
-							keyDown(Sprite.RIGHT);
+							keyDown(Movie.RIGHT);
 						}
 						swipe = true;
 						last_pointer_x = x;
@@ -3590,25 +3590,25 @@ namespace com.galvetia.multipacks.generic {
 			switch (sprite.ID) {
 				case ID_HOTSPOT_LEFT:
 					swipe = true;
-					keyDown(Sprite.LEFT);
+					keyDown(Movie.LEFT);
 					return true;
 				case ID_HOTSPOT_RIGHT:
 					swipe = true;
-					keyDown(Sprite.RIGHT);
+					keyDown(Movie.RIGHT);
 					return true;
 				case ID_HOTSPOT_UP:
 					touchscreen_up_held = true;
-					keyDown(Sprite.UP);
+					keyDown(Movie.UP);
 					return true;
 				case ID_HOTSPOT_DOWN:
 					touchscreen_down_held = true;
-					keyDown(Sprite.DOWN);
+					keyDown(Movie.DOWN);
 					return true;
 				case ID_HOTSPOT_FIRE: 
 					if (mode == MODE_INSTRUCTIONS) {
 						return true;
 					}
-					keyDown(Sprite.FIRE);
+					keyDown(Movie.FIRE);
 					return true;
 				case ID_MENU_ICON:
 					switch (mode) {
@@ -3633,14 +3633,14 @@ namespace com.galvetia.multipacks.generic {
 				case ID_LANGUAGE_CN:
 					// Tapping a language selects it and confirms at once.
 					LanguageSelectionByID = sprite.ID;
-					keyDown(Sprite.FIRE);
+					keyDown(Movie.FIRE);
 					return true;
 				case ID_HIGHSCORES:
 					returnToMainMenuFromHighscores();
 					return true;
 				case MODE_SPLASH_1:
 				case MODE_SPLASH_2:
-					keyDown(Sprite.FIRE);
+					keyDown(Movie.FIRE);
 					return true;
 				case ID_YES:
 					if (mode == MODE_QUIT_CONFIRMATION) {

@@ -574,7 +574,7 @@ namespace com.galvetia.multipacks.generic
             {
                 // Bitmap text is offset by twice the given shift. Other text types use the value
                 // as given.
-                if (GenericDrawableText.text_type == GenericDrawableText.TYPE_BITMAP)
+                if (GenericDrawableText.text_type == GenericDrawableText.TEXT_GRAPHICAL)
                     this.format_baseline_shift = value * 2;
                 else
                     this.format_baseline_shift = value;
@@ -736,7 +736,7 @@ namespace com.galvetia.multipacks.generic
             // are large enough in number, and their size is not checked against this button.
             if (this.n_options >= options_images.Size())
             {
-                options_images.AddElement(Movie.CreateImage(this.button_width, this.button_height, Image.FLAG_MUTABLE));
+                options_images.AddElement(Movie.CreateImage(this.button_width, this.button_height, 0));
             }
             // Make a text object to draw on the new image.
             this.options_gtext.AddElement(new GenericDrawableText(this.font_text, this.format_text, text, null));
@@ -784,7 +784,7 @@ namespace com.galvetia.multipacks.generic
             }
             while (options_images.Size() < n)
             {
-                options_images.AddElement(Movie.CreateImage(width, height, Image.FLAG_MUTABLE));
+                options_images.AddElement(Movie.CreateImage(width, height, 0));
             }
         }
         

@@ -12,7 +12,6 @@ namespace com.alremex.meat.platform.android
 {
     using Android;
     using Android.Gms.Ads;
-    using MEAT;
 
     /// <summary>
     /// Listener for the banner AdView; it only records whether a banner is loaded, which the
@@ -92,7 +91,7 @@ namespace com.alremex.meat.platform.android
         /// </summary>
         public override void OnAdClosed()
         {
-            MEAT.Movie.movie.paused = false;
+            Movie.movie.paused = false;
 
             if (this.platform.reload_interstitials)
             {

@@ -13,7 +13,6 @@ namespace com.alremex.meat.platform.android
 {
     using Android;
     using Android.Gms.Ads;
-    using MEAT;
 
     /// <summary>
     /// Layout that holds the banner; any size change forwards to OnBannerLayout so the cached
@@ -154,7 +153,7 @@ namespace com.alremex.meat.platform.android
                 this.interstitial.Show();
                 if (block)
                 {
-                    MEAT.Movie.movie.paused = true;
+                    Movie.movie.paused = true;
                 }
                 return true;
             }

@@ -12,5 +12,4 @@ namespace com.alremex.meat.platform.android
 {
     using Android;
     using Android.Gms.Ads;
-    using MEAT;
 }

@@ -1,11 +1,8 @@
 using Microsoft.Xna.Framework;
 using System;
 using System.Reflection;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Storage;
 using System.Runtime.Remoting;
-using System.Runtime.Remoting.Activation;
 using com.alremex.meat.platform.xna;
 
 namespace com.alremex.meat.platform.xna

@@ -458,9 +458,9 @@ namespace com.alremex.meat.platform.xna
 				spriteeffect = SpriteEffects.None;
 				// Only the flip flags map onto SpriteEffects; any other transformation bits are
 				// ignored here.
-				if((transformation & GraphicTransformations.FlipH) > 0)
+				if((transformation & GraphicTransformations.FlipHorizontal) > 0)
 					spriteeffect |= SpriteEffects.FlipHorizontally;
-				if((transformation & GraphicTransformations.FlipV) > 0)
+				if((transformation & GraphicTransformations.FlipVertical) > 0)
 					spriteeffect |= SpriteEffects.FlipVertically;
 			}
 		}
