@@ -133,6 +133,12 @@ namespace com.alremex.meat.platform.xna
 		public override void BeginRendering()
 		{
 			peer.SetRenderTarget(render_target);
+			// Some OpenGL drivers (Mesa's llvmpipe) drop a frame's sprites unless the depth and
+			// stencil buffers are cleared after the swap; the colour is kept.
+			if (render_target == null)
+			{
+				peer.Clear(ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.Transparent, 1, 0);
+			}
 			// With filtering off, PointClamp gives hard pixel edges; a null sampler uses the
 			// SpriteBatch default.
 			if(texture_filtering)

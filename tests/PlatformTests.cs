@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using com.alremex.meat;
+using com.alremex.meat.platform.xna;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FlappingBird.Tests
+{
+	/// <summary>A movie that records what the platform hands it.</summary>
+	class RecordingMovie : Movie
+	{
+		public List<int> down = new List<int>();
+		public List<int> up = new List<int>();
+		public List<PointerEvent> pointer = new List<PointerEvent>();
+		public override void setup() { }
+		public override void loop() { }
+		public override void cleanup() { }
+		public override void pause() { }
+		public override void resume() { }
+		public override void keyDown(int k) { down.Add(k); }
+		public override void keyUp(int k) { up.Add(k); }
+		public override bool pointerEvent(PointerEvent p)
+		{
+			PointerEvent copy = new PointerEvent();
+			copy.EventType = p.EventType;
+			copy.X = p.X;
+			copy.Y = p.Y;
+			copy.PointerDownX = p.PointerDownX;
+			copy.PointerDownY = p.PointerDownY;
+			pointer.Add(copy);
+			return true;
+		}
+	}
+
+	public class PlatformTests
+	{
+		static Color[] Screen(MEATGame game)
+		{
+			var pp = game.GraphicsDevice.PresentationParameters;
+			Color[] pixels = new Color[pp.BackBufferWidth * pp.BackBufferHeight];
+			// Read before the frame is presented: after a present the back buffer is undefined.
+			game.Movie.redraw();
+			game.GraphicsDevice.GetBackBufferData(pixels);
+			return pixels;
+		}
+
+		[Fact]
+		public void MeatGameRunsMovieStubInAPortraitWindowAndDrawsItsSprite()
+		{
+			XnaPlatform platform = new XnaPlatform();
+			using (MEATGame game = new MEATGame(typeof(MovieStub).Assembly, "com.alremex.meat.platform.xna.MovieStub", platform, DisplayOrientation.Portrait))
+			{
+				for (int i = 0; i < 5; i++) { game.RunOneFrame(); }
+				Assert.Same(platform, MEAT.Platform);
+				Assert.IsType<MovieStub>(game.Movie);
+				Assert.Equal(640, platform.DisplayWidth);
+				Assert.Equal(960, platform.DisplayHeight);
+				Assert.True(game.Movie.Frame >= 4);
+				// The 64-pixel ninja is centred on (0, 0): its lower-right quarter shows.
+				Color[] pixels = Screen(game);
+				Assert.Equal(new Color(200, 40, 40), pixels[10 * 640 + 10]);
+				Assert.NotEqual(new Color(200, 40, 40), pixels[40 * 640 + 40]);
+			}
+		}
+
+		[Fact]
+		public void AnOffscreenImageDrawnIntoIsDrawnToTheScreen()
+		{
+			XnaPlatform platform = new XnaPlatform();
+			using (MEATGame game = new MEATGame(typeof(MovieStub).Assembly, "com.alremex.meat.platform.xna.MovieStub", platform, DisplayOrientation.Portrait))
+			{
+				game.RunOneFrame();
+				Image image = Movie.CreateImage(40, 20);
+				Graphics g = image.Graphics;
+				g.SetColor(MEATColor.Transparent);
+				g.Clear();
+				g.BeginRendering();
+				g.SetColor(new MEATColor(0, 0, 255));
+				g.FillRect(0, 0, 20, 20);
+				g.EndRendering();
+				Sprite s = new Sprite(new Actor(image));
+				s.loc[0] = 320;
+				s.loc[1] = 480;
+				game.Movie.addSprite(s);
+				game.RunOneFrame();
+				Color[] pixels = Screen(game);
+				Assert.Equal(new Color(0, 0, 255), pixels[480 * 640 + 305]);
+				Assert.NotEqual(new Color(0, 0, 255), pixels[480 * 640 + 335]);
+			}
+		}
+
+		[Fact]
+		public void StorageKeepsNamedStreamsAndAMissingNameFails()
+		{
+			XnaPlatform platform = new XnaPlatform();
+			string folder = XnaPlatform.StorageFolder;
+			XnaPlatform.StorageFolder = Path.Combine(Path.GetTempPath(), "fb-storage-" + Guid.NewGuid());
+			try
+			{
+				Assert.ThrowsAny<IOException>(() => platform.ReadFromStorage("save_game"));
+				using (BinaryWriter w = new BinaryWriter(platform.WriteToStorage("save_game")))
+				{
+					w.Write(42);
+					w.Write("mr.flappy");
+				}
+				using (BinaryReader r = new BinaryReader(platform.ReadFromStorage("save_game")))
+				{
+					Assert.Equal(42, r.ReadInt32());
+					Assert.Equal("mr.flappy", r.ReadString());
+				}
+				platform.EraseStorage("save_game");
+				Assert.ThrowsAny<IOException>(() => platform.ReadFromStorage("save_game"));
+			}
+			finally
+			{
+				XnaPlatform.StorageFolder = folder;
+			}
+		}
+
+		[Fact]
+		public void KeysAndTouchesReachTheMovieAsItsCodesAndEvents()
+		{
+			XnaPlatform platform = new XnaPlatform();
+			RecordingMovie movie = new RecordingMovie();
+			platform.HandleKeys(movie, new KeyboardState(Keys.Up, Keys.D5));
+			platform.HandleKeys(movie, new KeyboardState(Keys.Up, Keys.LeftShift, Keys.D3));
+			platform.HandleKeys(movie, new KeyboardState());
+			Assert.Equal(new[] { XnaPlatform.KEY_UP, Movie.KEY_NUM5, Movie.KEY_POUND }, movie.down.ToArray());
+			Assert.Contains(Movie.KEY_NUM5, movie.up);
+			Assert.Equal(Movie.UP, movie.getGameAction(movie.down[0]));
+			Assert.Equal(Movie.FIRE, movie.getGameAction(Movie.KEY_NUM5));
+			Assert.Equal(Movie.COMMAND_LEFT, movie.getGameAction(Movie.COMMAND_LEFT));
+			Assert.False(platform.KeyHeld(XnaPlatform.KEY_UP));
+
+			platform.HandleTouches(movie, new TouchCollection(new[] { new TouchLocation(1, TouchLocationState.Pressed, new Vector2(100, 200)) }));
+			platform.HandleTouches(movie, new TouchCollection(new[] { new TouchLocation(1, TouchLocationState.Moved, new Vector2(100, 200)) }));
+			platform.HandleTouches(movie, new TouchCollection(new[] { new TouchLocation(1, TouchLocationState.Moved, new Vector2(130, 210)) }));
+			platform.HandleTouches(movie, new TouchCollection(new[] { new TouchLocation(1, TouchLocationState.Released, new Vector2(130, 210)) }));
+			Assert.Equal(new[] { PointerEvent.PRESSED, PointerEvent.DRAGGED, PointerEvent.RELEASED }, movie.pointer.ConvertAll(p => p.EventType).ToArray());
+			Assert.Equal(130, movie.pointer[2].X);
+			Assert.Equal(100, movie.pointer[2].PointerDownX);
+		}
+
+		[Fact]
+		public void ASoundLoadsAndPlaysAndAMissingOneIsANegativeCode()
+		{
+			XnaPlatform platform = new XnaPlatform();
+			using (MEATGame game = new MEATGame(typeof(MovieStub).Assembly, "com.alremex.meat.platform.xna.MovieStub", platform, DisplayOrientation.Portrait))
+			{
+				game.RunOneFrame();
+				var media = platform.MediaInterface;
+				int flap = media.LoadSound("flap");
+				int theme = media.LoadMusic("theme");
+				Assert.True(flap >= 0);
+				Assert.True(theme >= 0);
+				Assert.True(media.LoadSound("no_such_sound") < 0);
+				Assert.True(media.LoadMusic("no_such_music") < 0);
+				media.Play(flap, 1);
+				media.Play(theme, 0);
+				Assert.Equal(Microsoft.Xna.Framework.Media.MediaState.Playing, Microsoft.Xna.Framework.Media.MediaPlayer.State);
+				media.MusicOn = false;
+				Assert.NotEqual(Microsoft.Xna.Framework.Media.MediaState.Playing, Microsoft.Xna.Framework.Media.MediaPlayer.State);
+				media.Silence();
+			}
+		}
+	}
+}
