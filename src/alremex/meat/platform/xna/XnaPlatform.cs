@@ -36,6 +36,8 @@ namespace com.alremex.meat.platform.xna
 		private MEATGamingPlatform gaming = new MEATGamingPlatform(null);
 		private HashSet<int> keys_down = new HashSet<int>();
 		private Dictionary<int, PointerEvent> pointers = new Dictionary<int, PointerEvent>();
+		private bool mouse_down;
+		private const int MOUSE_ID = -1;
 
 		public XnaPlatform()
 		{
@@ -43,7 +45,7 @@ namespace com.alremex.meat.platform.xna
 		}
 
 		/// <summary>
-		/// Set by MEATGame.Initialize; sizes the back buffer to the display and lets the mouse touch.
+		/// Set by MEATGame.Initialize; sizes the back buffer to the display.
 		/// </summary>
 		public MEATGame Game
 		{
@@ -51,7 +53,6 @@ namespace com.alremex.meat.platform.xna
 			set
 			{
 				game = value;
-				TouchPanel.EnableMouseTouchPoint = true;
 				GraphicsDeviceManager manager = game.GraphicsDeviceManager;
 				if (manager.PreferredBackBufferWidth != constants.Constants.MEAT_Display_Width || manager.PreferredBackBufferHeight != constants.Constants.MEAT_Display_Height)
 				{
@@ -170,7 +171,24 @@ namespace com.alremex.meat.platform.xna
 
 		public void UpdatePointerState(Movie movie)
 		{
-			HandleTouches(movie, TouchPanel.GetState());
+			TouchCollection touches = TouchPanel.GetState();
+			HandleTouches(movie, touches.Count > 0 ? touches : MouseTouch(Mouse.GetState()));
+		}
+
+		/// <summary>
+		/// The mouse as one finger: the left button presses, moves while down and releases.
+		/// </summary>
+		private TouchCollection MouseTouch(MouseState mouse)
+		{
+			bool down = mouse.LeftButton == ButtonState.Pressed;
+			TouchLocationState state = down ? (mouse_down ? TouchLocationState.Moved : TouchLocationState.Pressed)
+				: (mouse_down ? TouchLocationState.Released : TouchLocationState.Invalid);
+			mouse_down = down;
+			if (state == TouchLocationState.Invalid)
+			{
+				return new TouchCollection();
+			}
+			return new TouchCollection(new[] { new TouchLocation(MOUSE_ID, state, new Vector2(mouse.X, mouse.Y)) });
 		}
 
 		/// <summary>
