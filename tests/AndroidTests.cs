@@ -77,6 +77,24 @@ namespace FlappingBird.Tests
 		}
 
 		[Fact]
+		public void LauncherStartsTheGameQuittingEndsItAndPauseAndDestroyReachTheBanner()
+		{
+			XnaPlatform.StorageFolder = GameRun.NewStorage();
+			using (System.Threading.Timer quit = new System.Threading.Timer(state => MEAT.Platform.QuitApp(), null, 4000, System.Threading.Timeout.Infinite))
+			{
+				Activity activity = AndroidHost.Launcher.Start();
+				Assert.IsType<GameTemplate.MonoGameActivity>(activity);
+				Assert.IsType<com.alremex.flappingbird.FlappingBirdMovie>(Movie.movie);
+				Assert.True(activity.IsFinishing);
+				AndroidAdMobPlatform ads = Field<AndroidAdMobPlatform>(activity, "ad_platform");
+				Assert.Same(ads, MEAT.Platform.Ads);
+				AdView banner = Field<AdView>(ads, "banner");
+				Assert.True(banner.Paused);
+				Assert.True(banner.Destroyed);
+			}
+		}
+
+		[Fact]
 		public void LifecycleCallsReachTheBanner()
 		{
 			Activity activity = new Activity();

@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Reflection;
+using com.alremex.flappingbird;
+using com.alremex.meat;
+using com.alremex.meat.platform.android;
+using com.alremex.meat.platform.xna;
+using GameTemplate;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+
+namespace FlappingBird.Tests
+{
+	/// <summary>
+	/// The game joined as MonoGameActivity.OnCreate joins it, stepped frame by frame instead of
+	/// Run, with keys and touches fed where the platform feeds them.
+	/// </summary>
+	class GameRun : IDisposable
+	{
+		public MonoGameActivity activity = new MonoGameActivity();
+		public AndroidPlatform platform;
+		public AndroidAdMobPlatform ads;
+		public MEATGame game;
+
+		public static string NewStorage()
+		{
+			return Path.Combine(Path.GetTempPath(), "fb-game-" + Guid.NewGuid());
+		}
+
+		public GameRun(string storage)
+		{
+			XnaPlatform.StorageFolder = storage;
+			platform = new AndroidPlatform(activity);
+			ads = new AndroidAdMobPlatform(activity);
+			platform.Ads = ads;
+			game = new MEATGame(typeof(MonoGameActivity).Assembly, "com.alremex.flappingbird.FlappingBirdMovie", platform, DisplayOrientation.Portrait);
+			ads.LayoutViews(null);
+			Frames(2);
+		}
+
+		public FlappingBirdMovie Movie { get { return (FlappingBirdMovie)game.Movie; } }
+
+		public void Frames(int n)
+		{
+			for (int i = 0; i < n; i++)
+			{
+				game.RunOneFrame();
+			}
+		}
+
+		/// <summary>
+		/// Presses and lets go of a key, then lets the movie run.
+		/// </summary>
+		public void Key(Keys key, int frames = 30)
+		{
+			platform.HandleKeys(Movie, new KeyboardState(key));
+			platform.HandleKeys(Movie, new KeyboardState());
+			Frames(frames);
+		}
+
+		public void Tap(int x, int y, int frames = 30)
+		{
+			platform.HandleTouches(Movie, new TouchCollection(new[] { new TouchLocation(7, TouchLocationState.Pressed, new Vector2(x, y)) }));
+			Frames(1);
+			platform.HandleTouches(Movie, new TouchCollection(new[] { new TouchLocation(7, TouchLocationState.Released, new Vector2(x, y)) }));
+			Frames(frames);
+		}
+
+		/// <summary>
+		/// Chooses the language at the given place in the list, as the first screen asks.
+		/// </summary>
+		public void ChooseLanguage(int index)
+		{
+			Frames(10);
+			for (int i = 0; i < index; i++)
+			{
+				Key(Keys.Down, 2);
+			}
+			Key(Keys.Enter, 60);
+		}
+
+		/// <summary>
+		/// Moves the main menu's selection to the option and chooses it.
+		/// </summary>
+		public void Choose(int option_id)
+		{
+			for (int i = 0; i < 12 && Menu.SelectedOptionID != option_id; i++)
+			{
+				Key(Keys.Down, 20);
+			}
+			Key(Keys.Enter, 60);
+		}
+
+		public com.galvetia.multipacks.generic.StaticMenu Menu
+		{
+			get { return Get<com.galvetia.multipacks.generic.StaticMenu>(Movie, "menu_options"); }
+		}
+
+		public static T Get<T>(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+				if (f != null)
+				{
+					return (T)f.GetValue(o);
+				}
+			}
+			throw new MissingFieldException(name);
+		}
+
+		/// <summary>
+		/// The game is left to the collector: disposing a MonoGame game shuts its sound system
+		/// down for the whole process, and later tests load sounds.
+		/// </summary>
+		public void Dispose()
+		{
+		}
+	}
+}

@@ -1,0 +1,219 @@
+using System;
+using System.IO;
+using com.alremex.meat;
+using com.alremex.meat.gameutil;
+using com.alremex.meat.java;
+using com.alremex.meat.platform.xna;
+using com.galvetia.multipacks.generic;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace FlappingBird.Tests
+{
+	public class MenuTests
+	{
+		[Fact]
+		public void ChosenLanguageIsSavedAndItsTextsAreUsed()
+		{
+			string storage = GameRun.NewStorage();
+			using (GameRun run = new GameRun(storage))
+			{
+				Assert.Equal(MenuMovie.MODE_SELECT_LANGUAGE, run.Movie.mode);
+				run.ChooseLanguage(1);
+				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
+				Assert.StartsWith("Comment jouer", run.Movie.getProperty("FlappingBird0"));
+			}
+			using (BinaryReader r = new BinaryReader(File.OpenRead(Path.Combine(storage, "save_game"))))
+			{
+				r.ReadBytes(14);
+				Assert.Equal(12042, r.ReadInt16());
+			}
+		}
+
+		[Fact]
+		public void MainMenuOptionIsChosenByKeysAndByATapOnIt()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				run.ChooseLanguage(0);
+				run.Choose(MenuMovie.OPTION_INSTRUCTIONS);
+				Assert.Equal(MenuMovie.MODE_INSTRUCTIONS, run.Movie.mode);
+				run.Tap(30, 910, 120);
+				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
+				// A tap outside every option chooses nothing.
+				run.Tap(320, 100);
+				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
+				// The selected option sits in the middle of the menu's three rows.
+				for (int i = 0; i < 12 && run.Menu.SelectedOptionID != MenuMovie.OPTION_INSTRUCTIONS; i++)
+				{
+					run.Key(Keys.Down, 20);
+				}
+				run.Tap(320, 560, 60);
+				Assert.Equal(MenuMovie.MODE_INSTRUCTIONS, run.Movie.mode);
+			}
+		}
+
+		[Fact]
+		public void MusicTogglesAndItsVolumeIsSavedForTheNextStart()
+		{
+			string storage = GameRun.NewStorage();
+			using (GameRun run = new GameRun(storage))
+			{
+				run.ChooseLanguage(0);
+				for (int i = 0; i < 12 && run.Menu.SelectedOptionID != MenuMovie.OPTION_TOGGLE_MUSIC; i++)
+				{
+					run.Key(Keys.Down, 20);
+				}
+				run.Key(Keys.Enter);
+				Assert.False(MEAT.Platform.MediaInterface.MusicOn);
+				run.Key(Keys.Enter);
+				Assert.True(MEAT.Platform.MediaInterface.MusicOn);
+				int volume = MenuMovie.MUSIC_VOLUME;
+				run.Key(Keys.Left);
+				Assert.Equal(volume - 10, MenuMovie.MUSIC_VOLUME);
+				Assert.Equal(volume - 10, MEAT.Platform.MediaInterface.MusicVolume);
+			}
+			int saved = MenuMovie.MUSIC_VOLUME;
+			MenuMovie.MUSIC_VOLUME = 50;
+			using (GameRun run = new GameRun(storage))
+			{
+				run.ChooseLanguage(0);
+				Assert.Equal(saved, MenuMovie.MUSIC_VOLUME);
+				Assert.True(MEAT.Platform.MediaInterface.MusicOn);
+			}
+		}
+
+		[Fact]
+		public void InstructionPagesTurnByKeyAndByTheSideHotspots()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				run.ChooseLanguage(0);
+				run.Choose(MenuMovie.OPTION_INSTRUCTIONS);
+				Assert.Equal(0, GameRun.Get<int>(run.Movie, "instructions_page"));
+				run.Key(Keys.Right);
+				Assert.Equal(1, GameRun.Get<int>(run.Movie, "instructions_page"));
+				Assert.EndsWith("Version: 1.0", (string)GameRun.Get<Vector>(run.Movie, "instructions").ElementAt(1));
+				run.Tap(20, 480);
+				Assert.Equal(0, GameRun.Get<int>(run.Movie, "instructions_page"));
+				run.Tap(620, 480);
+				Assert.Equal(1, GameRun.Get<int>(run.Movie, "instructions_page"));
+				// Past the last page the pages wrap to the first.
+				run.Key(Keys.Right);
+				Assert.Equal(0, GameRun.Get<int>(run.Movie, "instructions_page"));
+				run.Key(Keys.D5, 60);
+				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
+			}
+		}
+
+		[Fact]
+		public void AboutShowsTheVersionAndAKeyReturns()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				run.ChooseLanguage(0);
+				run.Choose(MenuMovie.OPTION_ABOUT_SCREEN);
+				Assert.Equal(MenuMovie.MODE_ABOUT_SCREEN, run.Movie.mode);
+				Assert.Contains("Version 1.0", (string)GameRun.Get<Vector>(run.Movie, "instructions").ElementAt(0));
+				run.Key(Keys.D5, 60);
+				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
+			}
+		}
+
+		[Fact]
+		public void HighscoresShowTheDefaultTableAndATapReturns()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				run.ChooseLanguage(0);
+				run.Choose(MenuMovie.OPTION_HIGHSCORES);
+				Assert.Equal(MenuMovie.MODE_HIGHSCORES, run.Movie.mode);
+				HighscoreAgent agent = (HighscoreAgent)run.Movie.highscore_agent;
+				string[][] names = GameRun.Get<string[][]>(agent, "names");
+				int[][] scores = GameRun.Get<int[][]>(agent, "scores");
+				Assert.Equal(10, names[0].Length);
+				Assert.All(names[0], n => Assert.Equal("mr.flappy", n));
+				Assert.Equal(45, scores[0][0]);
+				Assert.Equal(0, scores[0][9]);
+				run.Tap(320, 480, 60);
+				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
+			}
+		}
+
+		[Fact]
+		public void ExitAsksFirstNoRebuildsTheMenuYesEndsTheActivityAndGame()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				run.ChooseLanguage(0);
+				run.Choose(MenuMovie.OPTION_QUIT_ALL);
+				Assert.Equal(MenuMovie.MODE_QUIT_CONFIRMATION, run.Movie.mode);
+				run.Key(Keys.F1, 60);
+				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
+				run.Choose(MenuMovie.OPTION_QUIT_ALL);
+				run.Key(Keys.F2, 2);
+				Assert.True(run.activity.IsFinishing);
+				Assert.False(run.Movie.Running);
+			}
+		}
+	}
+
+	public class MenuRuleTests
+	{
+		[Fact]
+		public void PropertyLookupFallsBackToTheUntranslatedKeyThenTheDefault()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				run.ChooseLanguage(3);
+				Assert.Equal("_DE", run.Movie.language_suffix);
+				Assert.StartsWith("So wird gespielt", run.Movie.getProperty("FlappingBird0"));
+				// G_ENGLISH is not in the file: the G_ key falls back to its M_ form.
+				Assert.Equal("English", run.Movie.getProperty("G_ENGLISH_ML"));
+				Assert.Equal("yes", run.Movie.getProperty("G_YES", "yes"));
+				Assert.Null(run.Movie.getProperty("FlappingBird7"));
+			}
+		}
+
+		[Fact]
+		public void SaveGameRoundTripsScoresAndSettings()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				run.ChooseLanguage(4);
+				run.Movie.hiscores[0] = 17;
+				MenuMovie.MUSIC_VOLUME = 30;
+				MEAT.Platform.MediaInterface.FxOn = false;
+				Assert.True(run.Movie.saveHiscores());
+				run.Movie.hiscores[0] = 0;
+				MenuMovie.MUSIC_VOLUME = 100;
+				MEAT.Platform.MediaInterface.FxOn = true;
+				run.Movie.loadHiscores();
+				Assert.Equal(17, run.Movie.hiscores[0]);
+				Assert.Equal(30, MenuMovie.MUSIC_VOLUME);
+				Assert.False(MEAT.Platform.MediaInterface.FxOn);
+				Assert.Equal(MenuMovie.ID_LANGUAGE_ES, run.Movie.language_id);
+				MenuMovie.MUSIC_VOLUME = 50;
+				MEAT.Platform.MediaInterface.FxOn = true;
+			}
+		}
+
+		[Fact]
+		public void ShippedFontsParseWithTheirMetricsAndCharacters()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				GraphicalFont font = new GraphicalFont("/Gothic821_42px.gfnt");
+				Assert.Equal(34, font.Ascent);
+				Assert.Equal(8, font.Descent);
+				Assert.True(font.uppercaseSupported() && font.lowercaseSupported());
+				ParagraphFormat format = new ParagraphFormat(0, 0, 0, 0);
+				Assert.Equal(29, font.getWidth("m", format));
+				Assert.Equal(font.getWidth("ab", format), font.getWidth("a", format) * 2);
+				Assert.Equal(42, font.getHeight("mr.flappy 45", format));
+				GraphicalFont small = new GraphicalFont("/Gothic821_32px.gfnt");
+				Assert.Equal(32, small.Ascent + small.Descent);
+			}
+		}
+	}
+}
