@@ -1477,8 +1477,12 @@ public class FlappingBirdGame : com.galvetia.genericarcade.ArcadeGame
 			background_count++;
 			addBackground();
 		}
-		// Parallax layers are rebuilt on every replay, because replay killed them above.
-		AddParallaxLayers(background_count % 3);
+		// Parallax layers are rebuilt on every replay, because replay killed them above;
+		// addBackground has already rebuilt them for the new scene.
+		else
+		{
+			AddParallaxLayers(background_count % 3);
+		}
 	}
 	
     public override void keyPressed(int k)
