@@ -1,4 +1,9 @@
 using System;
+using System.Collections.Generic;
+using Process = System.Diagnostics.Process;
+using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
+using System.IO;
+using System.Threading;
 using System.Reflection;
 using Android.App;
 using Android.Gms.Ads;
@@ -76,21 +81,42 @@ namespace FlappingBird.Tests
 			Assert.NotSame(second, Field<InterstitialAd>(ads, "interstitial"));
 		}
 
+		/// <summary>
+		/// The program as the README starts it, in its own process: the language screen, then
+		/// "exit game" and "yes" end the activity and the game, and the launcher's pause and
+		/// destroy reach the banner.
+		/// </summary>
 		[Fact]
-		public void LauncherStartsTheGameQuittingEndsItAndPauseAndDestroyReachTheBanner()
+		public void TheProgramStartsAndQuittingThroughTheMenuEndsItThenPauseAndDestroyReachTheBanner()
 		{
-			XnaPlatform.StorageFolder = GameRun.NewStorage();
-			using (System.Threading.Timer quit = new System.Threading.Timer(state => MEAT.Platform.QuitApp(), null, 4000, System.Threading.Timeout.Infinite))
+			string program = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../bin/Debug/net10.0/FlappingBird.dll"));
+			ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + program + "\"") { RedirectStandardOutput = true, WorkingDirectory = Path.GetDirectoryName(program) };
+			start.Environment["FLAPPINGBIRD_STORAGE"] = GameRun.NewStorage();
+			List<string> lines = new List<string>();
+			using (Process game = Process.Start(start))
 			{
-				Activity activity = AndroidHost.Launcher.Start();
-				Assert.IsType<GameTemplate.MonoGameActivity>(activity);
-				Assert.IsType<com.alremex.flappingbird.FlappingBirdMovie>(Movie.movie);
-				Assert.True(activity.IsFinishing);
-				AndroidAdMobPlatform ads = Field<AndroidAdMobPlatform>(activity, "ad_platform");
-				Assert.Same(ads, MEAT.Platform.Ads);
-				AdView banner = Field<AdView>(ads, "banner");
-				Assert.True(banner.Paused);
-				Assert.True(banner.Destroyed);
+				game.OutputDataReceived += (sender, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
+				game.BeginOutputReadLine();
+				Func<string, bool> printed = text => { lock (lines) return lines.Contains(text); };
+				for (int i = 0; i < 300 && !printed("Set Scene 116"); i++) Thread.Sleep(100);
+				Thread.Sleep(2000);
+				string window = "$(xdotool search --name FlappingBird | head -1)";
+				foreach (string key in new[] { "Return", "Up", "Return", "F2" })
+				{
+					using (Process p = Process.Start("bash", "-c \"xdotool windowfocus " + window + "; xdotool keydown " + key + "; sleep 0.2; xdotool keyup " + key + "\""))
+					{
+						p.WaitForExit();
+					}
+					Thread.Sleep(2500);
+				}
+				Assert.True(game.WaitForExit(30000));
+				Assert.Equal(0, game.ExitCode);
+				Assert.True(printed("[ANDROID AD PLATFORM]: Layout Views"));
+				Assert.True(printed("[ANDROID AD PLATFORM]: Interstitial Loaded"));
+				Assert.True(printed("[ANDROID AD PLATFORM]: Banner Loaded"));
+				Assert.True(printed("MEATGame.OnExiting Called (" + lines.Find(l => l.StartsWith("MEATGame.OnActivated Called (")).Substring(29)));
+				int paused = lines.IndexOf("[ADS STAND-IN] Banner paused");
+				Assert.True(paused >= 0 && paused < lines.IndexOf("[ADS STAND-IN] Banner destroyed"));
 			}
 		}
 

@@ -31,6 +31,10 @@ namespace FlappingBird.Tests
 		public GameRun(string storage)
 		{
 			XnaPlatform.StorageFolder = storage;
+			// The same pipes every run.
+			com.alremex.meat.Movie.Seed = 1;
+			// An interstitial stays up until the test closes it.
+			Android.Gms.Ads.InterstitialAd.DisplaySeconds = 600;
 			platform = new AndroidPlatform(activity);
 			ads = new AndroidAdMobPlatform(activity);
 			platform.Ads = ads;
@@ -92,6 +96,44 @@ namespace FlappingBird.Tests
 			Key(Keys.Enter, 60);
 		}
 
+		public FlappingBirdGame Round
+		{
+			get { return Movie.current_scene as FlappingBirdGame; }
+		}
+
+		public int RoundState
+		{
+			get { return Get<int>(Round, "state"); }
+		}
+
+		/// <summary>
+		/// Plays like a careful player: a flap whenever the bird is about to sink to the bottom
+		/// of the next gap, until the score is reached or the frames run out.
+		/// </summary>
+		public void Fly(int score, int max_frames)
+		{
+			for (int i = 0; i < max_frames && Round != null && Round.Score < score; i++)
+			{
+				Sprite bird = Round.sprite_bird;
+				float bottom = FlappingBirdGame.LAYOUT_PLAYAREA_HEIGHT / 2f + FlappingBirdGame.SRC_GAP_HEIGHT / 2f;
+				foreach (object o in Get<com.alremex.meat.java.Vector>(Round, "pipes").ToArray())
+				{
+					Scene pipe = (Scene)o;
+					if (pipe.Right > bird.Left)
+					{
+						bottom = pipe.getProperty(FlappingBirdGame.PROPERTY_GAP) + FlappingBirdGame.SRC_GAP_HEIGHT;
+						break;
+					}
+				}
+				float velocity = Get<com.alremex.meat.motion.Motion>(Round, "motion_bird").Velocity;
+				if (bird.Bottom + Math.Max(velocity, 0) * 2 > bottom - 12)
+				{
+					Key(Keys.Space, 0);
+				}
+				Frames(1);
+			}
+		}
+
 		public com.galvetia.multipacks.generic.StaticMenu Menu
 		{
 			get { return Get<com.galvetia.multipacks.generic.StaticMenu>(Movie, "menu_options"); }
@@ -111,11 +153,12 @@ namespace FlappingBird.Tests
 		}
 
 		/// <summary>
-		/// The game is left to the collector: disposing a MonoGame game shuts its sound system
-		/// down for the whole process, and later tests load sounds.
+		/// The game's window stays open until the tests end: disposing a MonoGame game shuts its
+		/// sound system down for the whole process, and later tests load sounds.
 		/// </summary>
 		public void Dispose()
 		{
+			GC.SuppressFinalize(game);
 		}
 	}
 }

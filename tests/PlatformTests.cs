@@ -38,12 +38,12 @@ namespace FlappingBird.Tests
 		}
 	}
 
-	/// <summary>A MEATGame left to the collector (see GameRun.Dispose).</summary>
+	/// <summary>A MEATGame whose window stays open until the tests end (see GameRun.Dispose).</summary>
 	class GameWindowed : MEATGame, IDisposable
 	{
 		public GameWindowed(System.Reflection.Assembly assembly, string movie_name, XnaPlatform platform, DisplayOrientation orientation)
 			: base(assembly, movie_name, platform, orientation) { }
-		void IDisposable.Dispose() { }
+		void IDisposable.Dispose() { GC.SuppressFinalize(this); }
 	}
 
 	public class PlatformTests

@@ -75,9 +75,23 @@ namespace Android.Gms.Ads
 			MeasuredHeight = AdSize.HeightFor(Android.App.Activity.DISPLAY_HEIGHT);
 		}
 
-		public void Pause() { Paused = true; }
-		public void Resume() { Paused = false; }
-		public void Destroy() { Destroyed = true; }
+		public void Pause()
+		{
+			Paused = true;
+			Console.WriteLine("[ADS STAND-IN] Banner paused");
+		}
+
+		public void Resume()
+		{
+			Paused = false;
+			Console.WriteLine("[ADS STAND-IN] Banner resumed");
+		}
+
+		public void Destroy()
+		{
+			Destroyed = true;
+			Console.WriteLine("[ADS STAND-IN] Banner destroyed");
+		}
 	}
 
 	public class InterstitialAd
