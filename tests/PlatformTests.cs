@@ -145,6 +145,13 @@ namespace FlappingBird.Tests
 			Assert.Equal(Movie.FIRE, movie.getGameAction(Movie.KEY_NUM5));
 			Assert.Equal(Movie.COMMAND_LEFT, movie.getGameAction(Movie.COMMAND_LEFT));
 			Assert.False(platform.KeyHeld(XnaPlatform.KEY_UP));
+			// Shift let go before 3: the key still ends as the '#' it began as.
+			platform.HandleKeys(movie, new KeyboardState(Keys.LeftShift, Keys.D3));
+			platform.HandleKeys(movie, new KeyboardState(Keys.D3));
+			Assert.True(platform.KeyHeld(Movie.KEY_POUND));
+			platform.HandleKeys(movie, new KeyboardState());
+			Assert.Equal(Movie.KEY_POUND, movie.down[movie.down.Count - 1]);
+			Assert.Equal(Movie.KEY_POUND, movie.up[movie.up.Count - 1]);
 
 			platform.HandleTouches(movie, new TouchCollection(new[] { new TouchLocation(1, TouchLocationState.Pressed, new Vector2(100, 200)) }));
 			platform.HandleTouches(movie, new TouchCollection(new[] { new TouchLocation(1, TouchLocationState.Moved, new Vector2(100, 200)) }));

@@ -34,7 +34,7 @@ namespace com.alremex.meat.platform.xna
 		private XnaMediaInterface media = new XnaMediaInterface();
 		private MEATAdPlatform ads = new MEATAdPlatform();
 		private MEATGamingPlatform gaming = new MEATGamingPlatform(null);
-		private HashSet<int> keys_down = new HashSet<int>();
+		private Dictionary<Keys, int> keys_down = new Dictionary<Keys, int>();
 		private Dictionary<int, PointerEvent> pointers = new Dictionary<int, PointerEvent>();
 		private bool mouse_down;
 		private const int MOUSE_ID = -1;
@@ -76,32 +76,32 @@ namespace com.alremex.meat.platform.xna
 		}
 
 		/// <summary>
-		/// Sends keyDown for each key code newly down and keyUp for each one let go.
+		/// Sends keyDown for each key newly down and keyUp for each one let go, with the code the
+		/// key had when it went down (shift may be let go first).
 		/// </summary>
 		internal void HandleKeys(Movie movie, KeyboardState state)
 		{
 			bool shift = state.IsKeyDown(Keys.LeftShift) || state.IsKeyDown(Keys.RightShift);
-			HashSet<int> now = new HashSet<int>();
+			Dictionary<Keys, int> now = new Dictionary<Keys, int>();
 			foreach (Keys key in state.GetPressedKeys())
 			{
-				int code = KeyCode(key, shift);
-				if (code != 0)
+				int code;
+				if (!keys_down.TryGetValue(key, out code))
 				{
-					now.Add(code);
-				}
-			}
-			foreach (int code in now)
-			{
-				if (!keys_down.Contains(code))
-				{
+					code = KeyCode(key, shift);
+					if (code == 0)
+					{
+						continue;
+					}
 					movie.keyDown(code);
 				}
+				now[key] = code;
 			}
-			foreach (int code in keys_down)
+			foreach (KeyValuePair<Keys, int> key in keys_down)
 			{
-				if (!now.Contains(code))
+				if (!now.ContainsKey(key.Key))
 				{
-					movie.keyUp(code);
+					movie.keyUp(key.Value);
 				}
 			}
 			keys_down = now;
@@ -166,7 +166,7 @@ namespace com.alremex.meat.platform.xna
 
 		public bool KeyHeld(int keycode)
 		{
-			return keys_down.Contains(keycode);
+			return keys_down.ContainsValue(keycode);
 		}
 
 		public void UpdatePointerState(Movie movie)
