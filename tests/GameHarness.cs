@@ -89,11 +89,19 @@ namespace FlappingBird.Tests
 		/// </summary>
 		public void Choose(int option_id)
 		{
+			Select(option_id);
+			Key(Keys.Enter, 60);
+		}
+
+		/// <summary>
+		/// Moves the main menu's selection down to the option.
+		/// </summary>
+		public void Select(int option_id)
+		{
 			for (int i = 0; i < 12 && Menu.SelectedOptionID != option_id; i++)
 			{
 				Key(Keys.Down, 20);
 			}
-			Key(Keys.Enter, 60);
 		}
 
 		public FlappingBirdGame Round

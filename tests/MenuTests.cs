@@ -44,10 +44,7 @@ namespace FlappingBird.Tests
 				run.Tap(320, 100);
 				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
 				// The selected option sits in the middle of the menu's three rows.
-				for (int i = 0; i < 12 && run.Menu.SelectedOptionID != MenuMovie.OPTION_INSTRUCTIONS; i++)
-				{
-					run.Key(Keys.Down, 20);
-				}
+				run.Select(MenuMovie.OPTION_INSTRUCTIONS);
 				run.Tap(320, 560, 60);
 				Assert.Equal(MenuMovie.MODE_INSTRUCTIONS, run.Movie.mode);
 			}
@@ -60,10 +57,7 @@ namespace FlappingBird.Tests
 			using (GameRun run = new GameRun(storage))
 			{
 				run.ChooseLanguage(0);
-				for (int i = 0; i < 12 && run.Menu.SelectedOptionID != MenuMovie.OPTION_TOGGLE_MUSIC; i++)
-				{
-					run.Key(Keys.Down, 20);
-				}
+				run.Select(MenuMovie.OPTION_TOGGLE_MUSIC);
 				run.Key(Keys.Enter);
 				Assert.False(MEAT.Platform.MediaInterface.MusicOn);
 				run.Key(Keys.Enter);

@@ -26,17 +26,11 @@ namespace com.alremex.meat.platform.xna
 		private bool fx_on = true;
 		private int fx_volume = 100;
 
-		private static string ContentPath(string file)
-		{
-			MEATGame game = ((XnaPlatform)MEAT.Platform).Game;
-			return Path.Combine(game != null ? game.Content.RootDirectory : "Content", file);
-		}
-
 		public int LoadSound(string name)
 		{
 			try
 			{
-				using (Stream stream = TitleContainer.OpenStream(ContentPath(name + ".wav")))
+				using (Stream stream = TitleContainer.OpenStream(((XnaPlatform)MEAT.Platform).ContentPath(name + ".wav")))
 				{
 					return Add(new XNAMediaType(SoundEffect.FromStream(stream).CreateInstance()));
 				}
@@ -62,7 +56,7 @@ namespace com.alremex.meat.platform.xna
 
 		public int LoadMusic(string name)
 		{
-			string path = Path.Combine(AppContext.BaseDirectory, ContentPath(name + ".ogg"));
+			string path = Path.Combine(AppContext.BaseDirectory, ((XnaPlatform)MEAT.Platform).ContentPath(name + ".ogg"));
 			if (!File.Exists(path))
 			{
 				return MediaInterface_Fields.FORMAT_ERROR;

@@ -328,7 +328,15 @@ namespace com.alremex.meat.platform.xna
 		/// </summary>
 		public Stream ResourceAsStream(string name)
 		{
-			return TitleContainer.OpenStream(Path.Combine(game != null ? game.Content.RootDirectory : "Content", name.TrimStart('/')));
+			return TitleContainer.OpenStream(ContentPath(name.TrimStart('/')));
+		}
+
+		/// <summary>
+		/// The path of a file of the content folder.
+		/// </summary>
+		internal string ContentPath(string file)
+		{
+			return Path.Combine(game != null ? game.Content.RootDirectory : "Content", file);
 		}
 		#endregion
 
