@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using com.alremex.flappingbird;
@@ -30,6 +31,7 @@ namespace FlappingBird.Tests
 
 		public GameRun(string storage)
 		{
+			Kept.Add(this);
 			XnaPlatform.StorageFolder = storage;
 			// The same pipes every run.
 			com.alremex.meat.Movie.Seed = 1;
@@ -161,9 +163,12 @@ namespace FlappingBird.Tests
 		}
 
 		/// <summary>
-		/// The game's window stays open until the tests end: disposing a MonoGame game shuts its
-		/// sound system down for the whole process, and later tests load sounds.
+		/// Every game the tests make stays open and reachable until the tests end: disposing one
+		/// shuts MonoGame's sound down for the whole process, and a collected one has its platform
+		/// finalized, which quits SDL on the finalizer thread under the game that runs then.
 		/// </summary>
+		internal static readonly List<object> Kept = new List<object>();
+
 		public void Dispose()
 		{
 			GC.SuppressFinalize(game);

@@ -42,7 +42,7 @@ namespace FlappingBird.Tests
 	class GameWindowed : MEATGame, IDisposable
 	{
 		public GameWindowed(System.Reflection.Assembly assembly, string movie_name, XnaPlatform platform, DisplayOrientation orientation)
-			: base(assembly, movie_name, platform, orientation) { }
+			: base(assembly, movie_name, platform, orientation) { GameRun.Kept.Add(this); }
 		void IDisposable.Dispose() { GC.SuppressFinalize(this); }
 	}
 
