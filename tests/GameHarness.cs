@@ -169,9 +169,11 @@ namespace FlappingBird.Tests
 		/// </summary>
 		internal static readonly List<object> Kept = new List<object>();
 
+		/// <summary>
+		/// Leaves the game open: see Kept.
+		/// </summary>
 		public void Dispose()
 		{
-			GC.SuppressFinalize(game);
 		}
 	}
 }

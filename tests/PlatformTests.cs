@@ -38,12 +38,12 @@ namespace FlappingBird.Tests
 		}
 	}
 
-	/// <summary>A MEATGame whose window stays open until the tests end (see GameRun.Dispose).</summary>
+	/// <summary>A MEATGame whose window stays open until the tests end (see GameRun.Kept).</summary>
 	class GameWindowed : MEATGame, IDisposable
 	{
 		public GameWindowed(System.Reflection.Assembly assembly, string movie_name, XnaPlatform platform, DisplayOrientation orientation)
 			: base(assembly, movie_name, platform, orientation) { GameRun.Kept.Add(this); }
-		void IDisposable.Dispose() { GC.SuppressFinalize(this); }
+		void IDisposable.Dispose() { }
 	}
 
 	public class PlatformTests
