@@ -14,13 +14,29 @@ using Microsoft.Xna.Framework.Input.Touch;
 namespace FlappingBird.Tests
 {
 	/// <summary>
+	/// The platform with the keys a test holds in place of the keyboard, which the window does not
+	/// read while the tests step it.
+	/// </summary>
+	class HeldKeysPlatform : AndroidPlatform, MEATPlatform
+	{
+		public KeyboardState held;
+
+		public HeldKeysPlatform(MonoGameActivity activity) : base(activity) { }
+
+		public new void UpdateKeyboardState(com.alremex.meat.Movie movie)
+		{
+			HandleKeys(movie, held);
+		}
+	}
+
+	/// <summary>
 	/// The game joined as MonoGameActivity.OnCreate joins it, stepped frame by frame instead of
 	/// Run, with keys and touches fed where the platform feeds them.
 	/// </summary>
 	class GameRun : IDisposable
 	{
 		public MonoGameActivity activity = new MonoGameActivity();
-		public AndroidPlatform platform;
+		public HeldKeysPlatform platform;
 		public AndroidAdMobPlatform ads;
 		public MEATGame game;
 
@@ -37,7 +53,7 @@ namespace FlappingBird.Tests
 			com.alremex.meat.Movie.Seed = 1;
 			// An interstitial stays up until the test closes it.
 			Android.Gms.Ads.InterstitialAd.DisplaySeconds = 600;
-			platform = new AndroidPlatform(activity);
+			platform = new HeldKeysPlatform(activity);
 			ads = new AndroidAdMobPlatform(activity);
 			platform.Ads = ads;
 			game = new MEATGame(typeof(MonoGameActivity).Assembly, "com.alremex.flappingbird.FlappingBirdMovie", platform, DisplayOrientation.Portrait);
@@ -63,6 +79,17 @@ namespace FlappingBird.Tests
 			platform.HandleKeys(Movie, new KeyboardState(key));
 			platform.HandleKeys(Movie, new KeyboardState());
 			Frames(frames);
+		}
+
+		/// <summary>
+		/// Holds a key down while the movie runs, then lets go.
+		/// </summary>
+		public void Hold(Keys key, int frames)
+		{
+			platform.held = new KeyboardState(key);
+			Frames(frames);
+			platform.held = new KeyboardState();
+			Frames(1);
 		}
 
 		public void Tap(int x, int y, int frames = 30)
@@ -147,6 +174,23 @@ namespace FlappingBird.Tests
 		public com.galvetia.multipacks.generic.StaticMenu Menu
 		{
 			get { return Get<com.galvetia.multipacks.generic.StaticMenu>(Movie, "menu_options"); }
+		}
+
+		/// <summary>
+		/// Every bitmap-font text in the sprite and the scenes within it.
+		/// </summary>
+		public static List<DrawableGraphicalText> Texts(Sprite sprite)
+		{
+			List<DrawableGraphicalText> texts = new List<DrawableGraphicalText>();
+			if (sprite.actor != null && sprite.actor.Drawable is DrawableGraphicalText)
+			{
+				texts.Add((DrawableGraphicalText)sprite.actor.Drawable);
+			}
+			for (Sprite link = sprite is Scene ? ((Scene)sprite).Root : null; link != null; link = link.next)
+			{
+				texts.AddRange(Texts(link));
+			}
+			return texts;
 		}
 
 		public static T Get<T>(object o, string name)

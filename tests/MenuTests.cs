@@ -43,6 +43,10 @@ namespace FlappingBird.Tests
 				// A tap outside every option chooses nothing.
 				run.Tap(320, 100);
 				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
+				// Held, Down keeps moving the selection on past the next option.
+				run.Select(MenuMovie.OPTION_START_GAME);
+				run.Hold(Keys.Down, 21);
+				Assert.DoesNotContain(run.Menu.SelectedOptionID, new[] { MenuMovie.OPTION_START_GAME, MenuMovie.OPTION_INSTRUCTIONS });
 				// The selected option sits in the middle of the menu's three rows.
 				run.Select(MenuMovie.OPTION_INSTRUCTIONS);
 				run.Tap(320, 560, 60);
@@ -108,7 +112,9 @@ namespace FlappingBird.Tests
 				run.ChooseLanguage(0);
 				run.Choose(MenuMovie.OPTION_ABOUT_SCREEN);
 				Assert.Equal(MenuMovie.MODE_ABOUT_SCREEN, run.Movie.mode);
-				Assert.Contains("Version 1.0", (string)GameRun.Get<Vector>(run.Movie, "instructions").ElementAt(0));
+				// Each line of the text is drawn whole.
+				Assert.Equal(new[] { "Flapping Bird", "Version 1.0", "Tap to fly, and mind the pipes." },
+					GameRun.Texts(GameRun.Get<Scene>(run.Movie, "scene")).ConvertAll(t => t.Text));
 				run.Key(Keys.D5, 60);
 				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
 			}

@@ -84,6 +84,14 @@ namespace FlappingBird.Tests
 			using (GameWindowed game = new GameWindowed(typeof(MovieStub).Assembly, "com.alremex.meat.platform.xna.MovieStub", platform, DisplayOrientation.Portrait))
 			{
 				game.RunOneFrame();
+				// A PNG pixel of white at half alpha.
+				MemoryStream png = new MemoryStream();
+				using (Microsoft.Xna.Framework.Graphics.Texture2D texture = new Microsoft.Xna.Framework.Graphics.Texture2D(game.GraphicsDevice, 1, 1))
+				{
+					texture.SetData(new[] { new Color(255, 255, 255, 128) });
+					texture.SaveAsPng(png, 1, 1);
+				}
+				Image half_white = platform.CreateImage(png.ToArray(), 0, (int)png.Length);
 				Image image = Movie.CreateImage(40, 20);
 				Graphics g = image.Graphics;
 				g.SetColor(MEATColor.Transparent);
@@ -91,6 +99,7 @@ namespace FlappingBird.Tests
 				g.BeginRendering();
 				g.SetColor(new MEATColor(0, 0, 255));
 				g.FillRect(0, 0, 20, 20);
+				g.DrawImage(half_white, 0, 0, Graphics.TopLeft);
 				g.EndRendering();
 				Sprite s = new Sprite(new Actor(image));
 				s.loc[0] = 320;
@@ -99,6 +108,10 @@ namespace FlappingBird.Tests
 				game.RunOneFrame();
 				Color[] pixels = Screen(game);
 				Assert.Equal(new Color(0, 0, 255), pixels[480 * 640 + 305]);
+				// Half of the white over the blue, not all of it.
+				Color blend = pixels[470 * 640 + 300];
+				Assert.InRange(blend.R, 126, 130);
+				Assert.Equal(255, blend.B);
 				Assert.NotEqual(new Color(0, 0, 255), pixels[480 * 640 + 335]);
 			}
 		}
@@ -138,13 +151,15 @@ namespace FlappingBird.Tests
 			RecordingMovie movie = new RecordingMovie();
 			platform.HandleKeys(movie, new KeyboardState(Keys.Up, Keys.D5));
 			platform.HandleKeys(movie, new KeyboardState(Keys.Up, Keys.LeftShift, Keys.D3));
+			// A held arrow is held by its code and by its game action.
+			Assert.True(platform.KeyHeld(XnaPlatform.KEY_UP) && platform.KeyHeld(Movie.UP));
 			platform.HandleKeys(movie, new KeyboardState());
 			Assert.Equal(new[] { XnaPlatform.KEY_UP, Movie.KEY_NUM5, Movie.KEY_POUND }, movie.down.ToArray());
 			Assert.Contains(Movie.KEY_NUM5, movie.up);
 			Assert.Equal(Movie.UP, movie.getGameAction(movie.down[0]));
 			Assert.Equal(Movie.FIRE, movie.getGameAction(Movie.KEY_NUM5));
 			Assert.Equal(Movie.COMMAND_LEFT, movie.getGameAction(Movie.COMMAND_LEFT));
-			Assert.False(platform.KeyHeld(XnaPlatform.KEY_UP));
+			Assert.False(platform.KeyHeld(Movie.UP));
 			// Shift let go before 3: the key still ends as the '#' it began as.
 			platform.HandleKeys(movie, new KeyboardState(Keys.LeftShift, Keys.D3));
 			platform.HandleKeys(movie, new KeyboardState(Keys.D3));

@@ -148,6 +148,9 @@ namespace FlappingBird.Tests
 				run.Key(Keys.Right, 2);
 				run.Key(Keys.D3, 2);
 				run.Key(Keys.D3, 2);
+				// Held, Up changes the letter on the press and again every eight frames.
+				run.Hold(Keys.Up, 20);
+				Assert.Equal("ac", GameRun.Get<com.alremex.meat.gameutil.TextEntry>(run.Movie.highscore_agent, "text_entry").Word);
 				InterstitialAd ad = Interstitial(run);
 				platform_key(run, Movie.KEY_POUND);
 				Assert.True(ad.IsShowing);
@@ -162,7 +165,7 @@ namespace FlappingBird.Tests
 				run.ChooseLanguage(0);
 				Assert.Equal(2, run.Movie.hiscores[0]);
 				HighscoreAgent agent = (HighscoreAgent)run.Movie.highscore_agent;
-				Assert.Equal("ae", GameRun.Get<string[][]>(agent, "names")[0][9]);
+				Assert.Equal("ac", GameRun.Get<string[][]>(agent, "names")[0][9]);
 				Assert.Equal(2, GameRun.Get<int[][]>(agent, "scores")[0][9]);
 			}
 		}
@@ -221,6 +224,9 @@ namespace FlappingBird.Tests
 			{
 				run.ChooseLanguage(0);
 				Assert.Equal(MenuMovie.MODE_ADSELL, run.Movie.mode);
+				// The text breaks its lines where it says.
+				DrawableGraphicalText text = Assert.Single(GameRun.Texts(GameRun.Get<Scene>(run.Movie, "scene")));
+				Assert.Equal(new object[] { "Flapping Bird is free", "thanks to its ads.", "Tap to go on." }, text.Lines.ToArray());
 				run.Frames(120);
 				InterstitialAd ad = Interstitial(run);
 				Assert.True(ad.IsShowing);

@@ -164,9 +164,19 @@ namespace com.alremex.meat.platform.xna
 			return k;
 		}
 
+		/// <summary>
+		/// True while a held key has that code or that game action.
+		/// </summary>
 		public bool KeyHeld(int keycode)
 		{
-			return keys_down.ContainsValue(keycode);
+			foreach (int code in keys_down.Values)
+			{
+				if (code == keycode || GetGameAction(null, code) == keycode)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		public void UpdatePointerState(Movie movie)
@@ -254,7 +264,7 @@ namespace com.alremex.meat.platform.xna
 		{
 			using (Stream stream = ResourceAsStream(path))
 			{
-				return new XnaImage(Texture2D.FromStream(Device, stream));
+				return LoadImage(stream);
 			}
 		}
 
@@ -267,8 +277,24 @@ namespace com.alremex.meat.platform.xna
 		{
 			using (MemoryStream stream = new MemoryStream(bytes, offset, length))
 			{
-				return new XnaImage(Texture2D.FromStream(Device, stream));
+				return LoadImage(stream);
 			}
+		}
+
+		/// <summary>
+		/// An image file's pixels, premultiplied by their alpha as XnaGraphics' AlphaBlend expects.
+		/// </summary>
+		private XnaImage LoadImage(Stream stream)
+		{
+			Texture2D texture = Texture2D.FromStream(Device, stream);
+			Color[] pixels = new Color[texture.Width * texture.Height];
+			texture.GetData(pixels);
+			for (int i = 0; i < pixels.Length; i++)
+			{
+				pixels[i] = Color.FromNonPremultiplied(pixels[i].R, pixels[i].G, pixels[i].B, pixels[i].A);
+			}
+			texture.SetData(pixels);
+			return new XnaImage(texture);
 		}
 
 		/// <summary>
