@@ -82,12 +82,13 @@ namespace FlappingBird.Tests
 		}
 
 		/// <summary>
-		/// The program as the README starts it, in its own process: the language screen, then
+		/// The program as the README starts it, in its own process: the language screen; the
+		/// window losing and regaining the focus pauses and resumes the banner with the game; then
 		/// "exit game" and "yes" end the activity and the game, and the launcher's pause and
 		/// destroy reach the banner.
 		/// </summary>
 		[Fact]
-		public void TheProgramStartsAndQuittingThroughTheMenuEndsItThenPauseAndDestroyReachTheBanner()
+		public void TheProgramStartsFocusPausesAndResumesItAndQuittingThroughTheMenuEndsItThenPauseAndDestroyReachTheBanner()
 		{
 			string program = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../bin/Debug/net10.0/FlappingBird.dll"));
 			ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + program + "\"") { RedirectStandardOutput = true, WorkingDirectory = Path.GetDirectoryName(program) };
@@ -101,13 +102,20 @@ namespace FlappingBird.Tests
 				for (int i = 0; i < 300 && !printed("Set Scene 116"); i++) Thread.Sleep(100);
 				Thread.Sleep(2000);
 				string window = "$(xdotool search --name FlappingBird | head -1)";
-				foreach (string key in new[] { "Return", "Up", "Return", "F2" })
+				Action<string> shell = command =>
 				{
-					using (Process p = Process.Start("bash", "-c \"xdotool windowfocus " + window + "; xdotool keydown " + key + "; sleep 0.2; xdotool keyup " + key + "\""))
+					using (Process p = Process.Start("bash", "-c \"" + command + "\""))
 					{
 						p.WaitForExit();
 					}
 					Thread.Sleep(2500);
+				};
+				// The focus goes to the root window and back, then the keys quit through the menu.
+				shell("xdotool windowfocus $(xdotool search --maxdepth 0 '')");
+				shell("xdotool windowfocus " + window);
+				foreach (string key in new[] { "Return", "Up", "Return", "F2" })
+				{
+					shell("xdotool windowfocus " + window + "; xdotool keydown " + key + "; sleep 0.2; xdotool keyup " + key);
 				}
 				Assert.True(game.WaitForExit(30000));
 				Assert.Equal(0, game.ExitCode);
@@ -115,8 +123,8 @@ namespace FlappingBird.Tests
 				Assert.True(printed("[ANDROID AD PLATFORM]: Interstitial Loaded"));
 				Assert.True(printed("[ANDROID AD PLATFORM]: Banner Loaded"));
 				Assert.True(printed("MEATGame.OnExiting Called (" + lines.Find(l => l.StartsWith("MEATGame.OnActivated Called (")).Substring(29)));
-				int paused = lines.IndexOf("[ADS STAND-IN] Banner paused");
-				Assert.True(paused >= 0 && paused < lines.IndexOf("[ADS STAND-IN] Banner destroyed"));
+				List<string> banner = lines.FindAll(l => l.StartsWith("[ADS STAND-IN] Banner"));
+				Assert.Equal(new[] { "paused", "resumed", "paused", "destroyed" }, banner.GetRange(banner.Count - 4, 4).ConvertAll(l => l.Substring(22)));
 			}
 		}
 

@@ -55,6 +55,7 @@ namespace FlappingBird.Tests
 			Android.Gms.Ads.InterstitialAd.DisplaySeconds = 600;
 			platform = new HeldKeysPlatform(activity);
 			ads = new AndroidAdMobPlatform(activity);
+			typeof(MonoGameActivity).GetField("ad_platform", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(activity, ads);
 			platform.Ads = ads;
 			game = new MEATGame(typeof(MonoGameActivity).Assembly, "com.alremex.flappingbird.FlappingBirdMovie", platform, DisplayOrientation.Portrait);
 			ads.LayoutViews(null);

@@ -1,5 +1,5 @@
 // Stand-in for Android's Android.App.Activity and ActivityAttribute: the calls this app makes, and
-// the lifecycle calls the launcher (AndroidHost) delivers in Android's order.
+// the lifecycle calls the launcher (AndroidHost) and the game's focus (AndroidGameActivity) deliver.
 using System;
 using Android.Content;
 using Android.Content.PM;
@@ -20,7 +20,7 @@ namespace Android.App
 
 		public bool IsFinishing { get; private set; }
 
-		public void SetContentView(View view)
+		public virtual void SetContentView(View view)
 		{
 			ContentView = view;
 			view.Attach(this);
@@ -37,7 +37,7 @@ namespace Android.App
 		protected virtual void OnResume() { }
 		protected virtual void OnDestroy() { }
 
-		// Android's side of the lifecycle, called by the launcher.
+		// Android's side of the lifecycle, called by the launcher and the game's focus.
 		internal void PerformCreate(Bundle bundle) { OnCreate(bundle); }
 		internal void PerformPause() { OnPause(); }
 		internal void PerformResume() { OnResume(); }

@@ -11,9 +11,9 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-	public enum ScreenOrientation { Unspecified, Landscape, Portrait }
+	public enum ScreenOrientation { Portrait = 1 }
 
-	public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+	public enum LaunchMode { SingleInstance = 3 }
 
 	[Flags]
 	public enum ConfigChanges { Keyboard = 16, KeyboardHidden = 32, Orientation = 128 }

@@ -7,10 +7,10 @@ using Android.Graphics;
 
 namespace Android.Views
 {
-	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+	public enum ViewStates { Visible = 0, Gone = 8 }
 
 	[Flags]
-	public enum GravityFlags { Top = 48, Bottom = 80, Left = 3, Right = 5, CenterHorizontal = 1, CenterVertical = 16 }
+	public enum GravityFlags { Bottom = 80, Right = 5 }
 
 	public class View
 	{
