@@ -9,7 +9,6 @@ using Android.App;
 using Android.Gms.Ads;
 using com.alremex.meat;
 using com.alremex.meat.platform.android;
-using com.alremex.meat.platform.xna;
 using Xunit;
 
 namespace FlappingBird.Tests
