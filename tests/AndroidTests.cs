@@ -51,6 +51,9 @@ namespace FlappingBird.Tests
 			ads.RemoveBanner();
 			Assert.False(ads.BannerIsShown);
 			Assert.Equal(0, banner.Height);
+			// Shown at the top, the banner attached once comes back.
+			ads.ShowBannerTop();
+			Assert.Equal(Android.Views.ViewStates.Visible, banner.Visibility);
 		}
 
 		[Fact]

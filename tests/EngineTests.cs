@@ -219,6 +219,20 @@ namespace FlappingBird.Tests
 			Assert.Equal(new[] { Actions.Stop }, observer.events);
 			Frames(s, 2);
 			Assert.Equal(100, s.loc[0], 3);
+
+			// Both axes reach their targets, and a vertical one takes its single target as y.
+			Sprite both = Place(0, 20, observer);
+			MoveTo m2 = new MoveTo();
+			m2.Move(100, 50, 4, Tween.Linear);
+			both.Motion = m2;
+			Frames(both, 4);
+			Assert.Equal(new[] { 100f, 50f }, new[] { both.loc[0], both.loc[1] });
+			Sprite vertical = Place(0, 20, observer);
+			MoveTo m3 = new MoveTo();
+			vertical.VMotion = m3;
+			m3.Move(60, 4);
+			Frames(vertical, 4);
+			Assert.Equal(60, vertical.loc[1], 3);
 		}
 
 		[Fact]
@@ -233,6 +247,27 @@ namespace FlappingBird.Tests
 			Frames(s, 3);
 			Assert.Equal(110, s.loc[0], 3);
 			Assert.Equal(new[] { Actions.MaxRange }, observer.events);
+
+			// Vertically the sprite starts at the top, passes the centre, then reaches the bottom.
+			MotionRecorder vertical_observer = new MotionRecorder();
+			Sprite v = Place(0, 100, vertical_observer);
+			ElipticalMotion ve = new ElipticalMotion();
+			v.VMotion = ve;
+			ve.Radius = 10;
+			ve.Velocity = 30;
+			Frames(v, 6);
+			Assert.Equal(110, v.loc[1], 3);
+			Assert.Equal(new[] { Actions.Center, Actions.MaxRange }, vertical_observer.events);
+
+			// A backward step from 10 degrees to -20 passes the centre.
+			MotionRecorder back_observer = new MotionRecorder();
+			Sprite b = Place(0, 0, back_observer);
+			ElipticalMotion be = new ElipticalMotion();
+			be.Degrees = 10;
+			b.HMotion = be;
+			be.Velocity = -30;
+			Frames(b, 1);
+			Assert.Equal(new[] { Actions.Center }, back_observer.events);
 		}
 
 		[Fact]
@@ -246,6 +281,18 @@ namespace FlappingBird.Tests
 			Frames(s, 4);
 			Assert.Equal(12, s.loc[0], 3);
 
+			// With its turns used up, a wrap past the min limit lands as far inside the max limit.
+			Sprite w = Place(2, 0, observer);
+			MoveBy wrap = new MoveBy();
+			wrap.MinRange = 0;
+			wrap.MaxRange = 100;
+			wrap.MaxBounces = 0;
+			wrap.Action = Actions.Wrap;
+			wrap.Velocity = -5;
+			w.HMotion = wrap;
+			Frames(w, 1);
+			Assert.Equal(97, w.loc[0], 3);
+
 			Sprite v = Place(0, 0, observer);
 			VectorMotion vm = new VectorMotion();
 			vm.Vector = new float[] { 0, 1 };
@@ -254,6 +301,28 @@ namespace FlappingBird.Tests
 			Frames(v, 5);
 			Assert.Equal(0, v.loc[0], 3);
 			Assert.Equal(10, v.loc[1], 3);
+
+			// Straight along one axis, the target is reached and the motion stops there.
+			MotionRecorder target_observer = new MotionRecorder();
+			Sprite t = Place(0, 0, target_observer);
+			VectorMotion tm = new VectorMotion();
+			t.Motion = tm;
+			tm.Action = Actions.Stop;
+			tm.Velocity = 2;
+			tm.SetTarget(10, 0);
+			Frames(t, 7);
+			Assert.Equal(10, t.loc[0], 3);
+			Assert.Equal(new[] { Actions.Stop }, target_observer.events);
+
+			// Acceleration stops at MaxVelocity.
+			Sprite a = Place(0, 0, observer);
+			VectorMotion am = new VectorMotion();
+			a.Motion = am;
+			am.Velocity = 1;
+			am.MaxVelocity = 3;
+			am.Acceleration = 1;
+			Frames(a, 4);
+			Assert.Equal(11, a.loc[0], 3);
 		}
 	}
 }

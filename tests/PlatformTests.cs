@@ -84,14 +84,19 @@ namespace FlappingBird.Tests
 			using (GameWindowed game = new GameWindowed(typeof(MovieStub).Assembly, "com.alremex.meat.platform.xna.MovieStub", platform, DisplayOrientation.Portrait))
 			{
 				game.RunOneFrame();
-				// A PNG pixel of white at half alpha.
-				MemoryStream png = new MemoryStream();
-				using (Microsoft.Xna.Framework.Graphics.Texture2D texture = new Microsoft.Xna.Framework.Graphics.Texture2D(game.GraphicsDevice, 1, 1))
+				// A PNG pixel of white at half alpha, and a red square.
+				Func<int, Color, Image> png_image = (size, colour) =>
 				{
-					texture.SetData(new[] { new Color(255, 255, 255, 128) });
-					texture.SaveAsPng(png, 1, 1);
-				}
-				Image half_white = platform.CreateImage(png.ToArray(), 0, (int)png.Length);
+					MemoryStream png = new MemoryStream();
+					using (Microsoft.Xna.Framework.Graphics.Texture2D texture = new Microsoft.Xna.Framework.Graphics.Texture2D(game.GraphicsDevice, size, size))
+					{
+						texture.SetData(Array.ConvertAll(new int[size * size], i => colour));
+						texture.SaveAsPng(png, size, size);
+					}
+					return platform.CreateImage(png.ToArray(), 0, (int)png.Length);
+				};
+				Image half_white = png_image(1, new Color(255, 255, 255, 128));
+				Image square = png_image(4, new Color(255, 0, 0));
 				Image image = Movie.CreateImage(40, 20);
 				Graphics g = image.Graphics;
 				g.SetColor(MEATColor.Transparent);
@@ -100,6 +105,14 @@ namespace FlappingBird.Tests
 				g.SetColor(new MEATColor(0, 0, 255));
 				g.FillRect(0, 0, 20, 20);
 				g.DrawImage(half_white, 0, 0, Graphics.TopLeft);
+				// A rectangle draw after a centred one starts at its own corner.
+				g.DrawImage(square, 24, 10, 0);
+				g.DrawImage(square, 0, 0, 4, 4, 32, 12, 4, 4);
+				// A second clip in the same pass replaces the first.
+				g.SetClip(0, 0, 10, 10);
+				g.SetClip(20, 0, 20, 20);
+				g.SetColor(new MEATColor(0, 255, 0));
+				g.FillRect(0, 0, 40, 4);
 				g.EndRendering();
 				Sprite s = new Sprite(new Actor(image));
 				s.loc[0] = 320;
@@ -113,6 +126,8 @@ namespace FlappingBird.Tests
 				Assert.InRange(blend.R, 126, 130);
 				Assert.Equal(255, blend.B);
 				Assert.NotEqual(new Color(0, 0, 255), pixels[480 * 640 + 335]);
+				Assert.Equal(new Color(255, 0, 0), pixels[485 * 640 + 335]);
+				Assert.Equal(new Color(0, 255, 0), pixels[472 * 640 + 325]);
 			}
 		}
 
@@ -193,6 +208,12 @@ namespace FlappingBird.Tests
 				Assert.True(media.LoadMusic("no_such_music") < 0);
 				media.Play(flap, 1);
 				media.Play(theme, 0);
+				Assert.Equal(Microsoft.Xna.Framework.Media.MediaState.Playing, Microsoft.Xna.Framework.Media.MediaPlayer.State);
+				media.Silence();
+				// Another song after a stopped one plays itself, not the paused one.
+				Microsoft.Xna.Framework.Media.Song other = Microsoft.Xna.Framework.Media.Song.FromUri("other", new Uri(Path.Combine(AppContext.BaseDirectory, platform.ContentPath("theme.ogg"))));
+				new XNAMediaType(other).Play(0);
+				Assert.Same(other, XnaMediaInterface.current_song);
 				Assert.Equal(Microsoft.Xna.Framework.Media.MediaState.Playing, Microsoft.Xna.Framework.Media.MediaPlayer.State);
 				media.Silence();
 			}

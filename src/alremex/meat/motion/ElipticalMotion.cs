@@ -92,7 +92,7 @@ namespace com.alremex.meat.motion {
 			if (direction != Directions.All && sprite.observer != null) {
 				float temp_deg = pos[0];	//Save new degree
 				if (direction == Directions.Vertical) {
-					temp_deg += 90;			//If vertical then adjust from horisontal position
+					temp_deg -= 90;			//If vertical then adjust from horisontal position
 					old_deg -= 90;
 				}
 				// The C# % operator keeps the sign, so negative angles are moved back into 0 to
@@ -101,6 +101,8 @@ namespace com.alremex.meat.motion {
 				old_deg %= 360;				//Limit old deg between 0 - 360
 				if (temp_deg < 0) {			//Limit new deg between 0 - 360
 					temp_deg = 360 + temp_deg;
+				}
+				if (old_deg < 0) {			//Limit old deg between 0 - 360
 					old_deg = 360 + old_deg;
 				}
 				// A jump backwards across 360 or crossing 180 counts as passing the centre. The

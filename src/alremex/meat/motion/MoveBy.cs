@@ -239,7 +239,7 @@ namespace com.alremex.meat.motion {
                                     // Moves the overshoot past the min limit to the same distance
                                     // inside the max limit. For example, mr 0, xr 100 and pos -3
                                     // give 97.
-                                    pos[0] = xr - (pos[0] - oldmr);
+                                    pos[0] = xr + (pos[0] - oldmr);
                                 }
                             } else {
                                 return;

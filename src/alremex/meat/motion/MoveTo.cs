@@ -44,7 +44,7 @@ namespace com.alremex.meat.motion {
                 this.partner.events = false;
                 this.partner.Initialize(sprite, Directions.Vertical);
                 if (this.state == STATE_MOVING) {
-                    this.partner.Move(stop_y, 0, n_frames, algorithm);
+                    this.partner.Move(0, stop_y, n_frames, algorithm);
                 }
 
                 this.partner.Action = action;
@@ -227,7 +227,11 @@ namespace com.alremex.meat.motion {
         /// <param name="target"></param>
         /// <param name="n_frames"></param>
         public void Move(float target, int n_frames) {
-            Move(target, 0, n_frames);
+            if (direction == Directions.Vertical) {
+                Move(0, target, n_frames);
+            } else {
+                Move(target, 0, n_frames);
+            }
         }
 
         /// <summary>

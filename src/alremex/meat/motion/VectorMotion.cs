@@ -47,11 +47,13 @@ namespace com.alremex.meat.motion {
 
             // apply acceleration to vector
             if (acceleration != 0) {
-                // Acceleration changes only the length of the vector, floored at 0, so
-                // deceleration never reverses the direction.
+                // Acceleration changes only the length of the vector, kept between MinVelocity
+                // (0 by default) and MaxVelocity, so deceleration never reverses the direction.
                 float vectorlen = vector.Length + acceleration;
-                if (vectorlen < 0) {
-                    vectorlen = 0;
+                if (vectorlen < min_velocity) {
+                    vectorlen = min_velocity;
+                } else if (vectorlen > max_velocity) {
+                    vectorlen = max_velocity;
                 }
                 vector.Length = vectorlen;
             }
@@ -81,11 +83,10 @@ namespace com.alremex.meat.motion {
 
             // detect destination coords reached
             if (target != null) {
-                // The target counts as reached only when both axes cross or land on it in the same
-                // frame. Motion along a single axis has one coordinate that never changes, so it
-                // never arrives.
-                if ((oldpos0 < target[0] && pos[0] >= target[0]) || (oldpos0 > target[0] && pos[0] <= target[0])) {
-                    if ((oldpos1 < target[1] && pos[1] >= target[1]) || (oldpos1 > target[1] && pos[1] <= target[1])) {
+                // The target counts as reached when both axes cross or land on it in the same
+                // frame; an axis that stays on the target's coordinate counts as there.
+                if ((oldpos0 < target[0] && pos[0] >= target[0]) || (oldpos0 > target[0] && pos[0] <= target[0]) || (oldpos0 == target[0] && pos[0] == target[0])) {
+                    if ((oldpos1 < target[1] && pos[1] >= target[1]) || (oldpos1 > target[1] && pos[1] <= target[1]) || (oldpos1 == target[1] && pos[1] == target[1])) {
                         // A false result from the observer skips the action and UpdatePosition, so
                         // the sprite stays at its old location this frame.
                         if (sprite.observer != null && !MotionEvent(action)) {

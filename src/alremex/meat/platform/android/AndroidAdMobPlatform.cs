@@ -220,8 +220,8 @@ namespace com.alremex.meat.platform.android
         }
 
         /// <summary>
-        /// Attaches the banner layout a second time, after InitBanner has already added it; no top
-        /// gravity is set, so placement is not changed here.
+        /// Makes the banner that InitBanner attached visible again; no top gravity is set, so
+        /// placement is not changed here.
         /// </summary>
         public override void ShowBannerTop()
         {
@@ -229,8 +229,8 @@ namespace com.alremex.meat.platform.android
             if (banner == null) { throw new NullReferenceException("No banner loaded - call InitBanner(string adUnitId) before showing it!"); }
             MEAT.Platform.Debug("[ANDROID AD PLATFORM]: Show Banner Top");
             banner_shown = true;
-
-            layout_main.AddView(layout_banner);
+            banner.Enabled = true;
+            banner.Visibility = ViewStates.Visible;
         }
 
         /// <summary>

@@ -62,6 +62,11 @@ namespace com.alremex.meat.platform.xna
 					{
 						//...if the MediaPlayer is paused...
 						case MediaState.Paused:
+							//...a different song is played from its start...
+							if(XnaMediaInterface.current_song != this.song)
+							{
+								goto default;
+							}
 							//...resume the MediaPlayer
 							MediaPlayer.Resume();
 							this.stopped = false;

@@ -192,7 +192,7 @@ namespace com.alremex.meat.platform.xna
 					this.rasterizer_state = this.rasterizer_state_noclip;
 					this.clipped = false;
 				}
-			} else if (!this.clipped && this.rendering) {
+			} else if (this.rendering) {
 				this.EndRendering();
 				this.clipped = true;
 				this.rasterizer_state = this.rasterizer_state_clipped;
@@ -358,9 +358,8 @@ namespace com.alremex.meat.platform.xna
 			this.rect_src.Y = rect_src_y;
 			this.rect_src.Width = rect_src_width;
 			this.rect_src.Height = rect_src_height;
-			// Reuses loc_origin as the last anchor-based draw left it, and this overload applies
-			// no scale.
-			this.spriteBatch.Draw((Texture2D)img.Peer, rect_dest, rect_src, this.tint_color * opacity, this.rotation * DEGREES_TO_RADIANS, this.loc_origin, this.spriteeffect, 0);
+			// The rectangle is placed by its top-left corner, and this overload applies no scale.
+			this.spriteBatch.Draw((Texture2D)img.Peer, rect_dest, rect_src, this.tint_color * opacity, this.rotation * DEGREES_TO_RADIANS, Vector2.Zero, this.spriteeffect, 0);
 		}
 		
 		/// <summary>
