@@ -176,6 +176,34 @@ namespace FlappingBird.Tests
 			Assert.Equal(250, s.loc[1]);
 			Assert.Single(observer.events);
 			Assert.Equal(0, motion.getProperty(LegacyMotion.SPEED));
+			// A legacy motion knows its direction from construction.
+			Assert.Equal(LegacyMotion.VERTICAL, new Drop(s).getProperty(LegacyMotion.DIRECTION));
+		}
+
+		[Fact]
+		public void DropCountsFramesToTheGroundAndNeverWithoutGravity()
+		{
+			Drop drop = new Drop(Place(0, 0, new MotionRecorder()));
+			// No ground set: the count ends rather than wrapping round.
+			Assert.True(drop.calculateFramesToGround() > 0);
+			drop.setProperty(Drop.FP_GROUND, FP.toFP(10));
+			Assert.Equal(7, drop.calculateFramesToGround());
+			drop.setProperty(Drop.FP_GRAVITY, 0);
+			Assert.Equal(int.MaxValue, drop.calculateFramesToGround());
+		}
+
+		[Fact]
+		public void FixedPointInverseTrigAndPowers()
+		{
+			Func<int, double> real = fp => fp / (double)FP.ONE;
+			Assert.Equal(Math.PI / 4, real(FP.atan(FP.ONE)), 2);
+			Assert.Equal(0, real(FP.atan(0)), 2);
+			Assert.Equal(3 * Math.PI / 4, real(FP.atan2(FP.ONE, -FP.ONE)), 2);
+			Assert.Equal(-3 * Math.PI / 4, real(FP.atan2(-FP.ONE, -FP.ONE)), 2);
+			Assert.Equal(-Math.PI / 2, real(FP.atan2(-FP.ONE, 0)), 2);
+			Assert.Equal(Math.PI / 6, real(FP.asin(FP.HALF)), 2);
+			Assert.Equal(FP.toFP(8), FP.pow(FP.TWO, 3));
+			Assert.Equal(FP.TWO, FP.pow(FP.TWO, 1));
 		}
 
 		[Fact]

@@ -213,6 +213,50 @@ namespace FlappingBird.Tests
 				Assert.Equal(42, font.getHeight("mr.flappy 45", format));
 				GraphicalFont small = new GraphicalFont("/Gothic821_32px.gfnt");
 				Assert.Equal(32, small.Ascent + small.Descent);
+				// A copy keeps the file's spacing; a text drawn unwrapped is then measured anew.
+				Assert.Equal(2, font.duplicate().DefaultSpacing);
+				Graphics g = Movie.CreateImage(200, 50).Graphics;
+				g.BeginRendering();
+				font.drawString(g, "mmm", 0, 0, format);
+				g.EndRendering();
+				Assert.Equal(font.getWidth("m", new ParagraphFormat(0, 0, 0, 0)) * 3, font.getWidth("mmm", format));
+			}
+		}
+
+		[Fact]
+		public void DigitsAndTextEntryShowWhatTheyHold()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				Image strip = Movie.CreateImage(100, 10);
+				Digits digits = new Digits(0, 0, 3, new Actor(strip, 0, 0, 10, 10, 10));
+				Actor suffix = new Actor(strip, 0, 0, 10, 10, 4);
+				// Setters that follow one that cleared the bounds.
+				digits.Display = 12;
+				digits.Superscript = suffix;
+				digits.Display = 12;
+				digits.Cols = 4;
+				Graphics g = Movie.CreateImage(100, 20).Graphics;
+				g.BeginRendering();
+				digits.drawToScreen(0, 0, g);
+				g.EndRendering();
+				// 12th: the teens take "th", the last frame.
+				Assert.Equal(3, suffix.Frame);
+
+				GraphicalFont font = run.Movie.DefaultGraphicalFont;
+				ParagraphFormat format = new ParagraphFormat(0, 0, 0, 0);
+				TextEntry first = new TextEntry(null, font, format, MEATColor.White, 10, null);
+				TextEntry numbers = new TextEntry(null, font, format, MEATColor.White, 10, null);
+				// Numerals in one entry leave the other's cursor slot out of its word.
+				numbers.Mode = TextEntry.NUMERALS;
+				Assert.Equal("", first.Word);
+				// A password longer than the display shows one mask character a slot.
+				TextEntry password = new TextEntry(null, font, format, MEATColor.White, 3, 10, null);
+				password.DisplayMode = TextEntry.DISPLAY_PASSWORD;
+				password.Word = "abcdefg";
+				string shown = GameRun.Get<DrawableGraphicalText>(password, "d_text1").Text;
+				Assert.Equal(3, shown.Length);
+				Assert.StartsWith("**", shown);
 			}
 		}
 	}

@@ -65,7 +65,7 @@ namespace com.alremex.meat.gameutil {
 			set {
 				numDigits = value;
 				max = (int)System.Math.Pow(10.0,numDigits);
-				bounds[2] = digitWidth*numDigits;
+				Bounds[2] = digitWidth*numDigits;
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace com.alremex.meat.gameutil {
 				actor_superscript = value;
 				this.sprite_superscript = new Sprite(actor_superscript);
 				sprite_superscript.Top = Top;
-				this.bounds[2] = digitWidth*numDigits+value.Bounds[2];
+				Bounds[2] = digitWidth*numDigits+value.Bounds[2];
 			}
 		}
 
@@ -158,8 +158,8 @@ namespace com.alremex.meat.gameutil {
 			if(actor_superscript != null) {
 				sprite_superscript.Top = Top;
 				// After the loop digitnum is the last digit, choosing the st, nd, rd or th frame;
-				// 11 to 13 therefore get st, nd, rd.
-				switch(digitnum){
+				// 11 to 13 get th.
+				switch(number%100/10 == 1 ? 0 : digitnum){
 					case 1: actor_superscript.Frame = 0; break;
 					case 2: actor_superscript.Frame = 1; break;
 					case 3: actor_superscript.Frame = 2; break;

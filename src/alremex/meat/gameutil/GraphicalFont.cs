@@ -197,7 +197,7 @@ namespace com.alremex.meat.gameutil
 			// Opens the ".gft" resource; fields are read in a fixed order (metrics, ascent,
 			// descent, charmap, image, optional accent block), so the reads below must stay in
 			// this sequence.
-			System.IO.Stream source = MEAT.Platform.ResourceAsStream(file_name);
+			using System.IO.Stream source = MEAT.Platform.ResourceAsStream(file_name);
 
 			DataInputStream input = new DataInputStream(source);
 
@@ -362,7 +362,7 @@ namespace com.alremex.meat.gameutil
 			// The new instance shares image, metrics, charmap and grid with this one but gets its
 			// own wrap and charmap caches, so two callers can wrap different text without
 			// overwriting each other's cached lines.
-			return new GraphicalFont(image, ascent, descent, metrics, charmap, accents_supported, accent_shift, row_widths, row_sizes, grid, upper_case, lower_case, dotless_i_supported);
+			return new GraphicalFont(image, ascent, descent, metrics, charmap, accents_supported, accent_shift, row_widths, row_sizes, grid, upper_case, lower_case, dotless_i_supported) { default_spacing = default_spacing };
 		}
 
 		/// <summary>
@@ -813,8 +813,9 @@ namespace com.alremex.meat.gameutil
 		private void wrap(string text, ParagraphFormat format)
 		{
 
-			// the text does not need to be wrapped,
-			if (cached_text.Equals(text) && cached_format == format)
+			// the text does not need to be wrapped again; an unwrapped text is measured each time,
+			// since drawing it caches only its charmap.
+			if (cached_text.Equals(text) && cached_format == format && format.Width != int.MaxValue)
 			{
 				return;
 			}

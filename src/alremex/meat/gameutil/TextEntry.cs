@@ -20,7 +20,7 @@ namespace com.alremex.meat.gameutil
     public class TextEntry : Scene, SpriteObserver, UIComponent, IDisposable
     {
 
-        private static char CURSOR_CHAR = '_';
+        private char CURSOR_CHAR = '_';
 
         public const int NUMERALS = 0;
         public const int ALPHABET = 1;
@@ -297,8 +297,6 @@ namespace com.alremex.meat.gameutil
                     current_char = 9;
                     char_rotation = 0;
                     char_cursor_rotation = 0;
-                    // CURSOR_CHAR is static, so changing the mode of one entry changes the cursor
-                    // character for all entries.
                     CURSOR_CHAR = '0';
                     break;
                 case ALPHANUMERIC:
@@ -402,9 +400,8 @@ namespace com.alremex.meat.gameutil
         /// </summary>
         public override bool update()
         {
-            // current_char is only negative if set so outside the shown values; START_CHAR and
-            // ANY_CHAR are both positive.
-            if (!numeric_shortcut || !focus || current_char < 0)
+            // START_CHAR and ANY_CHAR lie past the key rows: no key is cycling then.
+            if (!numeric_shortcut || !focus || current_char < 0 || current_char >= char_rotations.Length)
             {
                 return true;
             }
@@ -576,7 +573,7 @@ Math.Max(0, text_entry_length - display_length), Math.Min(text_entry_length, dis
             {
                 // The mask covers every character but the last, which stays readable as it is
                 // typed.
-                d_text1.Text = password.Substring(Math.Max(0, text_entry_length - display_length), Math.Min(text_entry_length - 1, display_length - 1) - Math.Max(0, text_entry_length - display_length)) +
+                d_text1.Text = password.Substring(Math.Max(0, text_entry_length - display_length), Math.Min(text_entry_length - 1, display_length - 1)) +
                         text_entry[text_entry_length - 1];
             }
             d_text1.draw(g, x_offset, 0);
@@ -601,7 +598,7 @@ Math.Max(0, text_entry_length - display_length), Math.Min(text_entry_length, dis
             }
             else
             {
-                d_text2.Text = password.Substring(Math.Max(0, text_entry_length - display_length), Math.Min(text_entry_length - 1, display_length - 1) - Math.Max(0, text_entry_length - display_length));
+                d_text2.Text = password.Substring(Math.Max(0, text_entry_length - display_length), Math.Min(text_entry_length - 1, display_length - 1));
             }
             if (format.HAlignment == 2)
             {

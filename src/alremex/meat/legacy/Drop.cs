@@ -426,16 +426,16 @@ namespace com.alremex.meat.legacy {
 
 		/// <summary>
 		/// Simulates the path from the current location, as if launched upward at the size of the
-		/// current velocity, and counts frames until the ground is reached. The gravity test only
-		/// looks at negative velocity, so with zero gravity and zero velocity the loop never ends.
+		/// current velocity, and counts frames until the ground is reached. Without gravity the
+		/// ground is never reached.
 		/// </summary>
 		public int calculateFramesToGround() {
-			if (fp_gravity == 0 && fp_velocity < 0) {
+			if (fp_gravity == 0) {
 				return int.MaxValue;
 			}
 			int frames = 0;
 			int fs_velocity = -Math.Abs(fp_velocity);
-			int z = fp_loc;
+			long z = fp_loc;
 			// The same clamp as in Update is applied so the count follows the real path.
 			while (z < fp_ground) {
 				z += fs_velocity;

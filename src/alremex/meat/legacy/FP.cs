@@ -387,7 +387,7 @@ namespace com.alremex.meat.legacy {
 		/// <param name="angle">Fixed Point value.</param>
 		/// <returns>Returns the result of atan(angle)</returns>
 		public static int atan(int angle) {
-			return tan(HALFPI - angle);
+			return (int)Math.Round(Math.Atan(angle / (double)ONE) * ONE);
 		}
 
 		/// <summary>
@@ -402,9 +402,9 @@ namespace com.alremex.meat.legacy {
 			if (b > 0) {
 				result = atan(div(a, b));
 			} else if (b < 0) {
-				result = sub(b >= 0 ? PI : -PI, atan(abs(div(a, b))));
+				result = (a >= 0 ? 1 : -1) * sub(PI, atan(abs(div(a, b))));
 			} else {
-				result = div(b >= 0 ? PI : -PI, TWO);
+				result = div(a >= 0 ? PI : -PI, TWO);
 			}
 			return result;
 		}
@@ -482,7 +482,7 @@ namespace com.alremex.meat.legacy {
 			if (b == 0) {
 				return ONE;
 			}
-			while (b-- > 0) {
+			while (--b > 0) {
 				result = mul(result, a);
 			}
 			return result;

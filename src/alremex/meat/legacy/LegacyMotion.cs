@@ -74,6 +74,8 @@ namespace com.alremex.meat.legacy {
 		protected int mode, velocity, state, max_limit, min_limit;
 
 		public LegacyMotion(Sprite s, int direction) {
+			this.sprite = s;
+			this.direction = direction == HORIZONTAL ? Directions.Horizontal : direction == VERTICAL ? Directions.Vertical : Directions.All;
 		}
 
 		/// <summary>
