@@ -88,6 +88,41 @@ namespace FlappingBird.Tests
 		}
 	}
 
+	/// <summary>A stream that hands out one byte a read, as a slow source may.</summary>
+	class TrickleStream : System.IO.MemoryStream
+	{
+		public TrickleStream(byte[] data) : base(data) { }
+		public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 1)); }
+	}
+
+	public class StreamTests
+	{
+		[Fact]
+		public void ShortStreamsEndTheReadsAndATruncatedPackFails()
+		{
+			byte[] bytes = new byte[5];
+			Movie.readSafely(new System.IO.MemoryStream(new byte[] { 1, 2, 3 }), bytes, 0, 5);
+			Assert.Equal(new byte[] { 1, 2, 3, 0, 0 }, bytes);
+			Assert.Equal(3, Movie.loadDataBlock(new System.IO.MemoryStream(new byte[] { 1, 2, 3 }), bytes, 5));
+			// The entry "a" announces 10 bytes and holds 4.
+			byte[] pack = { 0, 1, (byte)'a', 0, 0, 0, 0, 0, 0, 0, 10, 1, 2, 3, 4 };
+			Assert.Throws<System.IO.EndOfStreamException>(() => Movie.unpack(new System.IO.MemoryStream(pack), "a"));
+		}
+
+		[Fact]
+		public void DataInputStreamReadsWholeValuesAndLongStringsFromASlowSource()
+		{
+			byte[] data = new byte[4 + 2 + 40000];
+			data[3] = 7;
+			data[4] = 40000 >> 8;
+			data[5] = 40000 & 0xFF;
+			for (int i = 6; i < data.Length; i++) { data[i] = (byte)'x'; }
+			com.alremex.meat.java.DataInputStream input = new com.alremex.meat.java.DataInputStream(new TrickleStream(data));
+			Assert.Equal(7, input.ReadInt());
+			Assert.Equal(new string('x', 40000), input.ReadUTF());
+		}
+	}
+
 	public class ColourAndCollisionTests
 	{
 		[Fact]
@@ -120,6 +155,71 @@ namespace FlappingBird.Tests
 			Assert.Null(a.CollidesWith(b));
 			b.Scale = 2;
 			Assert.NotNull(a.CollidesWith(b));
+		}
+
+		[Fact]
+		public void PolygonsPushApartAlongTheLeastOverlapAndSeeAScaleNotYetApplied()
+		{
+			MEATPolygon wide = new MEATPolygon(0, 0, 100, 10);
+			MEATPolygon other = new MEATPolygon(0, 0, 100, 10);
+			other.SetLocation(90, 5);
+			Collision c = wide.CollidesWith(other);
+			Assert.Equal(5, c.OverlapDistance, 3);
+			Assert.Equal(0, c.GetAxisForObject(wide).Vector[0], 3);
+			MEATPolygon square = new MEATPolygon(0, 0, 20, 20);
+			MEATPolygon grown = new MEATPolygon(0, 0, 20, 20);
+			grown.SetLocation(-30, 0);
+			grown.ScaleX = 2;
+			grown.ScaleY = 2;
+			Assert.NotNull(square.CollidesWith(grown));
+		}
+
+		[Fact]
+		public void VectorKeepsItsEndPointAndCachesThroughItsChanges()
+		{
+			MEATVector v = new MEATVector(3, 4);
+			v.Invert();
+			Assert.Equal(new[] { -3f, -4f }, v.EndPoint);
+			v.Normalize();
+			Assert.Equal(-0.6f, v.EndPoint[0], 4);
+			Assert.Equal(1, v.Length, 4);
+			float[] unit = v.Normalized;
+			Assert.Equal(-0.6f, unit[0], 4);
+			v.Scale(-1);
+			Assert.Equal(0.6f, v.Normalized[0], 4);
+			MEATVector zero = new MEATVector(0, 0);
+			zero.Normalize();
+			Assert.Equal(0, zero.Length);
+			MEATVector fresh = new MEATVector(3, 4);
+			fresh.reverse(true, true);
+			Assert.Equal(5, fresh.Length, 4);
+			MEATVector sized = new MEATVector(3, 4);
+			sized.Length = 10;
+			sized.SetVector(1, 0);
+			sized.Length = 10;
+			Assert.Equal(10, sized.Vector[0], 4);
+		}
+
+		[Fact]
+		public void ActorScalesItsCollisionBoxBouncesAtItsLastFrameAndCopiesKeepTheirFrames()
+		{
+			Actor a = new Actor(new DrawableRect(0, 0, 10, 10));
+			a.Scale = 2;
+			Assert.Equal(20, a.CollisionBounds[2]);
+			Actor bounce = new Actor(new DrawableRect(0, 0, 10, 10));
+			for (int i = 0; i < 4; i++) { bounce.addDrawable(new DrawableRect(0, 0, 10, 10)); }
+			bounce.Mode = Actor.BOUNCE;
+			bounce.LastFrame = 2;
+			bounce.FrameRate = 1;
+			// The movie's update pass, in which actors animate.
+			int counter = Movie.update_counter;
+			Movie.update_counter = 0;
+			for (int i = 1; i <= 3; i++) { bounce.update(i); }
+			Movie.update_counter = counter;
+			Assert.Equal(1, bounce.Frame);
+			Actor copy = bounce.duplicate();
+			bounce.clear();
+			Assert.NotNull(copy.Anim[0]);
 		}
 
 		[Fact]
@@ -229,6 +329,18 @@ namespace FlappingBird.Tests
 			Assert.Equal(60, s.loc[0]);
 			Frames(s, 1);
 			Assert.Equal(55, s.loc[0]);
+		}
+
+		[Fact]
+		public void AReinitialisedSpriteIsMovedByItsNewMotions()
+		{
+			Sprite s = Place(0, 0, new MotionRecorder());
+			s.initialise();
+			MoveBy m = new MoveBy();
+			m.Velocity = 3;
+			s.HMotion = m;
+			Frames(s, 2);
+			Assert.Equal(6, s.loc[0], 3);
 		}
 
 		[Fact]

@@ -259,5 +259,27 @@ namespace FlappingBird.Tests
 				Assert.StartsWith("**", shown);
 			}
 		}
+
+		[Fact]
+		public void ASceneTintsItsSpritesOnlyWhileDrawingThemAndATextTakesNull()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				Scene scene = new Scene();
+				scene.Tint = new MEATColor(128, 128, 128);
+				Sprite child = new Sprite(new Actor(new DrawableRect(0, 0, 10, 10)));
+				child.Tint = new MEATColor(200, 200, 200);
+				scene.addSprite(child);
+				Graphics g = Movie.CreateImage(20, 20).Graphics;
+				g.BeginRendering();
+				scene.draw(0, 0, g);
+				scene.draw(0, 0, g);
+				g.EndRendering();
+				Assert.Equal(200, child.Tint.RedValue);
+				DrawableGraphicalText text = new DrawableGraphicalText(run.Movie.DefaultGraphicalFont, new ParagraphFormat(0, 0, 0, 0), "a", null);
+				text.Text = null;
+				Assert.Equal("null", text.Text);
+			}
+		}
 	}
 }

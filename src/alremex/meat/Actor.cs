@@ -534,9 +534,9 @@ namespace com.alremex.meat
 						{
 							if(frame >= stop)
 							{
-								// Turns around on the second-to-last frame so the end frame is not
-								// shown twice. Arrays of two frames or fewer fall back to frame 0.
-								frame = (picture_array.Length-2) <= 0 ? 0 : (picture_array.Length-2);
+								// Turns around on the frame before the stop frame so that one is not
+								// shown twice. A stop at frame 1 or less falls back to frame 0.
+								frame = (stop-1) <= 0 ? 0 : (stop-1);
 								direction = BACKWARD;
 							}
 							else
@@ -835,14 +835,15 @@ namespace com.alremex.meat
 
         #region SPLIT: public virtual Actor duplicate()
         /// <summary>
-        /// Frames and the sequence array are shared with this actor, not copied. Every setting is
-        /// applied through its setter, so the clone's tick count and bounce count start at 0.
+        /// Frames and the sequence array are shared with this actor, the frames in an array of the
+        /// copy's own, so clearing one leaves the other drawn. Every setting is applied through
+        /// its setter, so the clone's tick count and bounce count start at 0.
         /// </summary>
         public virtual Actor duplicate()
         {
             Actor duplicate = new Actor();
 
-            duplicate.Anim = picture_array;
+            duplicate.Anim = (Drawable[])picture_array.Clone();
             duplicate.FrameRate = frame_rate;
             duplicate.Mode = mode;
             duplicate.MaxSequences = max_sequences;
@@ -888,10 +889,10 @@ namespace com.alremex.meat
 
                 calculateBounds();
 
-                // Clearing width and height here is what lets the multiplication start from
-                // zero-size collision bounds unless they are refilled.
+                // The collision box is rebuilt from the new bounds before both are scaled.
                 collision_buffer[2] = 0;
                 collision_buffer[3] = 0;
+                calculateCollisionBounds();
                 for (int i = 0; i < 4; i++)
                 {
                     bounds[i] *= scale;

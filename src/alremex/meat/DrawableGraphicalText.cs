@@ -70,7 +70,7 @@ namespace com.alremex.meat
 
             set
             {
-                text = value;
+                text = value ?? "null";
                 if (!font.uppercaseSupported())
                 {
                     text = text.ToLower();

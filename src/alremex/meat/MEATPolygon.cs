@@ -389,8 +389,8 @@ namespace com.alremex.meat {
 					float h_width_1 = (max_y - min_y) / 2;
 					float o_y_1 = min_y + h_width_1;
 					// Each interval is treated as a segment with a centre and a squared half
-					// length. The stored overlap is hw1² + hw2² − d². It is a ranking value only;
-					// the real overlap is computed later from the square roots in CalculateSqrts.
+					// length. The axes are ranked by the overlap hw1 + hw2 − d; CalculateSqrts
+					// works it out again for the axis kept.
 					float hw_sqr_1 = half_width_1 * half_width_1 + h_width_1 * h_width_1;
 					float half_width_2 = (p_max_x - p_min_x) / 2;
 					float o_x_2 = p_min_x + half_width_2;
@@ -398,7 +398,7 @@ namespace com.alremex.meat {
 					float o_y_2 = p_min_y + h_width_2;
 					float hw_sqr_2 = half_width_2 * half_width_2 + h_width_2 * h_width_2;
 					float width_between_c_sqr = (o_x_2 - o_x_1) * (o_x_2 - o_x_1) + (o_y_2 - o_y_1) * (o_y_2 - o_y_1);
-					float overlap_sqr = (float) (hw_sqr_1 + hw_sqr_2 - width_between_c_sqr);
+					float overlap_sqr = (float) (Math.Sqrt(hw_sqr_1) + Math.Sqrt(hw_sqr_2) - Math.Sqrt(width_between_c_sqr));
 					if (overlap_sqr < min_overlap.overlap_squared) {
 						min_overlap.overlap_squared = overlap_sqr;
 						min_overlap.distance_between_centres_squared = width_between_c_sqr;
@@ -547,6 +547,8 @@ namespace com.alremex.meat {
 		/// </value>
 		public MEATRectangle BoundingBox {
 			get {
+				if (recal)
+					CalculateScaleAndRotation();
 				return bounds;
 			}
 		}
@@ -669,8 +671,8 @@ namespace com.alremex.meat {
 		}
 		
 		/// <summary>
-		/// Squared values are kept during the SAT loop to avoid a square root per axis.
-		/// CalculateSqrts derives overlap = halfwidth_a + halfwidth_b − distance_between_centres.
+		/// Squared values are kept during the SAT loop; overlap_squared holds the overlap that ranks
+		/// the axes. CalculateSqrts derives overlap = halfwidth_a + halfwidth_b − distance_between_centres.
 		/// </summary>
 		private struct VertexOverlap {
 			internal float halfwidth_a_squared;

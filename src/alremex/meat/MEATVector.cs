@@ -110,7 +110,7 @@ namespace com.alremex.meat {
 			// Rescales along the current unit vector; a zero-length vector has a zero unit vector
 			// and so stays zero.
 			set {
-				if(fp_length==value) return;
+				if(Length==value) return;
 				fp_normalized = Normalized;
 				SetVector(fp_normalized[0]*value,fp_normalized[1]*value);
 				fp_length = value;
@@ -163,6 +163,9 @@ namespace com.alremex.meat {
 
 			recal_length = true;
 			recal_bounds = true;
+			recal_normal = true;
+			recal_normalized = true;
+			recal_angle = true;
 		}
 
 		public void Rotate(float fp_deg) {
@@ -277,17 +280,12 @@ namespace com.alremex.meat {
 		}
 
 		public void Invert() {
-			fp_vector[0] = -fp_vector[0];
-			fp_vector[1] = -fp_vector[1];
-			recal_normal = true;
-			recal_normalized = true;
+			SetVector(-fp_vector[0],-fp_vector[1]);
 		}
 
 		public void Normalize() {
 			if(recal_normalized) CalculateNormalized();
-			fp_vector[0] = fp_normalized[0];
-			fp_vector[1] = fp_normalized[1];
-			fp_length = 1f;
+			SetVector(fp_normalized[0],fp_normalized[1]);
 		}
 
 		/// <summary>
@@ -490,7 +488,6 @@ namespace com.alremex.meat {
 			} else if(v) {
 				SetVector(fp_vector[0],-fp_vector[1]);
 			}
-			recal_length = false;
 		}
 
 		public void Draw(Graphics g, float h, float v) {

@@ -288,14 +288,11 @@ namespace com.alremex.meat
 			show_notify = false;
 			hide_notify = false;
 
-			// Blocks the calling thread until stop() clears running; cleanup then runs a second
-			// time here, since stop() already calls it.
+			// Blocks the calling thread until stop() clears running; stop() runs cleanup.
 			while (running)
 			{
 				update();
 			}
-
-			cleanup();
 		}
 
 		public void update()
@@ -393,6 +390,7 @@ namespace com.alremex.meat
 				break;
 			}
             transition_in_progress = false;
+            temp_clip = null;
             transition = TRANSITION_NONE; //reset transition
             transition_offset_x = 0; //reset offset
             transition_offset_y = 0;
@@ -741,7 +739,10 @@ namespace com.alremex.meat
 
 					buf = new byte[file_size];
 
-					Movie.loadDataBlock(@in, buf, buf.Length);
+					if (Movie.loadDataBlock(@in, buf, buf.Length) < buf.Length)
+					{
+						throw new System.IO.EndOfStreamException(name);
+					}
 
 					// The stream is closed only on a match; the caller's stream is consumed either
 					// way.
@@ -766,14 +767,13 @@ namespace com.alremex.meat
 				while (read < blocksize)
 				{
 					int read2 = mInputStream.Read(mData, read, blocksize - read);
-					// Stream.Read returns 0 at end of stream, never a negative value, so a short
-					// stream keeps this loop spinning on 0. The return value is the byte count
-					// actually read.
-					if (read2 >= 0)
+					// Stream.Read returns 0 at end of stream, which ends the loop. The return
+					// value is the byte count actually read.
+					if (read2 > 0)
 					{
 						read += read2;
 					}
-					else if (read2 < 0)
+					else
 					{
 						break;
 					}
@@ -1074,9 +1074,8 @@ namespace com.alremex.meat
 		public static void readSafely(System.IO.Stream @in, byte[] bytes, int offset, int length)
 		{
 			int end = offset + length;
-			// Reads until length bytes are in place. Stream.Read returns 0 at end of stream, not
-			// -1, so a short stream loops here.
-			for (int i = offset, read = 0; i != end && read != -1; read = @in.Read(bytes, i, end - i), i += read)
+			// Reads until length bytes are in place or Stream.Read returns 0 at end of stream.
+			for (int i = offset, read = 1; i != end && read > 0; read = @in.Read(bytes, i, end - i), i += read)
 			{
 			}
 		}

@@ -382,14 +382,15 @@ namespace com.alremex.meat {
         }
         
         /// <summary>
-        /// Multiplies the channels one by one (255 standing for 1), writes the result into t1 and returns t1.
+        /// Multiplies the channels one by one (255 standing for 1) into a new colour, leaving both tints as they are.
         /// </summary>
         private MEATColor MultiplyTints(MEATColor t1, MEATColor t2) {
-            t1.RedValue = (byte)(t1.RedValue * t2.RedValue / 255);
-            t1.GreenValue = (byte)(t1.GreenValue * t2.GreenValue / 255);
-            t1.BlueValue = (byte)(t1.BlueValue * t2.BlueValue / 255);
-            t1.AlphaValue = (byte)(t1.AlphaValue * t2.AlphaValue / 255);
-            return t1;
+            MEATColor product = new MEATColor();
+            product.RedValue = (byte)(t1.RedValue * t2.RedValue / 255);
+            product.GreenValue = (byte)(t1.GreenValue * t2.GreenValue / 255);
+            product.BlueValue = (byte)(t1.BlueValue * t2.BlueValue / 255);
+            product.AlphaValue = (byte)(t1.AlphaValue * t2.AlphaValue / 255);
+            return product;
         }      
         
         /// <summary>

@@ -173,7 +173,8 @@ namespace com.alremex.meat
 		}
 
 		public virtual void initialise() {
-			flags = (VISIBLE | UPDATE | CHECK_COLLISIONS | ALIVE | FLASH_STATE);
+			flags = (VISIBLE | UPDATE | CHECK_COLLISIONS | ALIVE | FLASH_STATE |
+				UPDATE_HMOTION | UPDATE_VMOTION) | FLAG_DO_POINTER_EVENTS;
 			next = null;
 			last = null;
 			byte_properties[FLASH_FREQ] = 0;

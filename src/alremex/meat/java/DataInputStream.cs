@@ -20,9 +20,9 @@ namespace com.alremex.meat.java
 
         public int ReadInt()
         {
-            // Java writes big-endian, so the bytes are reassembled most significant first. Read
-            // may return fewer bytes than asked, and the rest of the buffer then keeps old data.
-            reader.Read(buffer, 0, 4);
+            // Java writes big-endian, so the bytes are reassembled most significant first. A
+            // stream that ends first throws EndOfStreamException.
+            stream.ReadExactly(buffer, 0, 4);
 
             int tmp = ((buffer[3] << 0) |
                        (buffer[2] << 8) |
@@ -33,7 +33,7 @@ namespace com.alremex.meat.java
 
         public long ReadLong()
         {
-            reader.Read(buffer, 0, 8);
+            stream.ReadExactly(buffer, 0, 8);
 
             // Each byte is widened to long before shifting; an int shift by 32 or more would lose
             // the upper bytes.
@@ -55,7 +55,7 @@ namespace com.alremex.meat.java
 
         public short ReadShort()
         {
-            reader.Read(buffer, 0, 2);
+            stream.ReadExactly(buffer, 0, 2);
             // Casting to short keeps the sign. Example: bytes FF FE give -2.
             short tmp = (short)((buffer[1] << 0) |
                         (buffer[0] << 8));
@@ -89,14 +89,13 @@ namespace com.alremex.meat.java
             int c, char2, char3;
             int count = 0;
             int chararr_count = 0;
-            // The length prefix is read as a signed short, so a length over 32767 would come out
-            // negative.
-            int utflen = ReadShort();
+            // The length prefix is an unsigned short, up to 65535.
+            int utflen = ReadShort() & 0xFFFF;
 
             bytearr = new byte[utflen];
             chararr = new char[utflen];
 
-            stream.Read(bytearr, 0, utflen);
+            stream.ReadExactly(bytearr, 0, utflen);
 
             // A fast path copies plain ASCII until the first byte above 127.
             while (count < utflen)
