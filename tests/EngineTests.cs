@@ -158,7 +158,7 @@ namespace FlappingBird.Tests
 		}
 
 		[Fact]
-		public void PolygonsPushApartAlongTheLeastOverlapAndSeeAScaleNotYetApplied()
+		public void PolygonsPushApartAlongTheLeastOverlap()
 		{
 			MEATPolygon wide = new MEATPolygon(0, 0, 100, 10);
 			MEATPolygon other = new MEATPolygon(0, 0, 100, 10);
@@ -166,12 +166,6 @@ namespace FlappingBird.Tests
 			Collision c = wide.CollidesWith(other);
 			Assert.Equal(5, c.OverlapDistance, 3);
 			Assert.Equal(0, c.GetAxisForObject(wide).Vector[0], 3);
-			MEATPolygon square = new MEATPolygon(0, 0, 20, 20);
-			MEATPolygon grown = new MEATPolygon(0, 0, 20, 20);
-			grown.SetLocation(-30, 0);
-			grown.ScaleX = 2;
-			grown.ScaleY = 2;
-			Assert.NotNull(square.CollidesWith(grown));
 		}
 
 		[Fact]

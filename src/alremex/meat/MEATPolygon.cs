@@ -547,8 +547,6 @@ namespace com.alremex.meat {
 		/// </value>
 		public MEATRectangle BoundingBox {
 			get {
-				if (recal)
-					CalculateScaleAndRotation();
 				return bounds;
 			}
 		}

@@ -73,8 +73,11 @@ namespace com.alremex.meat.legacy {
 
 		protected int mode, velocity, state, max_limit, min_limit;
 
+		/// <summary>
+		/// The sprite is tied when the motion is attached (Initialize): properties set before
+		/// then must not move it.
+		/// </summary>
 		public LegacyMotion(Sprite s, int direction) {
-			this.sprite = s;
 			this.direction = direction == HORIZONTAL ? Directions.Horizontal : direction == VERTICAL ? Directions.Vertical : Directions.All;
 		}
 
