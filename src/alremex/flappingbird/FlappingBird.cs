@@ -126,10 +126,10 @@ namespace com.alremex.flappingbird
             // Vertical randomisation is skipped only when both bounds are zero.
             if (max_height != 0 || min_height != 0)
             {
-                // Random offset in [min_height, max_height), written to loc[0].
+                // Random offset in [min_height, max_height), written to loc[1].
                 float rand = Movie.randRange((int)(max_height - min_height));
                 rand += min_height;
-                sprite.loc[0] = rand;
+                sprite.loc[1] = rand;
             }
             return sprite;
         }
@@ -151,8 +151,8 @@ namespace com.alremex.flappingbird
             set
             {
                 scrolling = value;
-                // Stopping sets velocity 0; restarting always uses base speed, even while
-                // going_fast is set.
+                // Stopping sets velocity 0; restarting uses the doubled speed while going_fast
+                // is set, as new copies do.
                 for (Sprite s = Root; s != null; s = s.next)
                 {
                     com.alremex.meat.motion.Motion m = s.HMotion;
@@ -160,7 +160,7 @@ namespace com.alremex.flappingbird
                     {
                         if (scrolling)
                         {
-                            m.Velocity = speed;
+                            m.Velocity = !going_fast ? speed : speed * 2;
                         }
                         else
                         {

@@ -83,7 +83,7 @@ namespace com.galvetia.genericarcade
 			public HUDBackground(ArcadeGame outerInstance)
 			{
 				this.outerInstance = outerInstance;
-				MEATRectangle const_rect = new MEATRectangle(0, 0, MenuMovie.game_width, HUD_SIZE);
+				bounds = new MEATRectangle(0, 0, MenuMovie.game_width, HUD_SIZE);
 			}
 			public virtual bool draw(Graphics g, float loch, float locv)
 			{
@@ -1550,7 +1550,7 @@ namespace com.galvetia.genericarcade
 			}
 			else
 			{
-				actor_hud.draw(g, loc[0] + MenuMovie.game_width / 2, HUD_SIZE / 2 + y);
+				actor_hud.draw(g, x + MenuMovie.game_width / 2, HUD_SIZE / 2 + y);
 			}
 			return true;
 		}

@@ -152,6 +152,8 @@ namespace com.galvetia.multipacks.generic
 
     private void initScores()
     {
+      // Names and the default name go back to their defaults with the scores.
+      default_name = String.Empty;
       for (int i = 0; i < n_games; i++)
       {
         int score = movie.getDefaultHighscoreLowest(i);
@@ -161,6 +163,7 @@ namespace com.galvetia.multipacks.generic
         for (int k = n_scores - 1; k >= 0; k--)
         {
           scores[i][k] = score;
+          names[i][k] = anonymous;
           score += movie.getDefaultHighscoreIncrement(i);
         }
       }
@@ -497,7 +500,7 @@ namespace com.galvetia.multipacks.generic
 
       for (int i = 0; i < n_scores; i++)
       {
-        if (scores[game][i] < score)
+        if (scores[game][i] < score || (accept_equals && scores[game][i] == score))
         {
           return true;
         }

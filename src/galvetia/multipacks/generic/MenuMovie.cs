@@ -989,8 +989,7 @@ namespace com.galvetia.multipacks.generic {
 			language_selection.Top = top + LAYOUT_LANGUAGE_BUTTON_PADDING;
 			language_selection.flash(FLASH_FREQ);
 			container.addSprite(language_selection);
-			selected_language_index = 0;
-			LanguageSelectionByIndex = 0;
+			LanguageSelectionByIndex = selected_language_index;
 			
 			if (!TOUCHSCREEN_SUPPORTED) {
 				return ;
@@ -1981,7 +1980,7 @@ namespace com.galvetia.multipacks.generic {
 			int endIndex = - 1;
 			int instructions_length = string_start.Length;
 			while ((startIndex < instructions_length) && ((endIndex = string_start.IndexOf("\n", startIndex)) != - 1)) {
-				newStrings.AddElement(string_start.Substring(startIndex, (endIndex - 1) - (startIndex)));
+				newStrings.AddElement(string_start.Substring(startIndex, (endIndex) - (startIndex)));
 				startIndex = endIndex + 1;
 			}
 			if (startIndex < instructions_length) {
@@ -2353,7 +2352,7 @@ namespace com.galvetia.multipacks.generic {
 				MEAT.Platform.MediaInterface.MusicOn = true;
 				MEAT.Platform.MediaInterface.FxOn = true;
 				MEAT.Platform.MediaInterface.MusicVolume = MUSIC_VOLUME;
-				MEAT.Platform.MediaInterface.FxVolume = MUSIC_VOLUME;
+				MEAT.Platform.MediaInterface.FxVolume = FX_VOLUME;
 				loadMusic();
 				loadFX();
 			} else {
@@ -4146,7 +4145,7 @@ namespace com.galvetia.multipacks.generic {
 		
 		public virtual Sprite createTextMessage(Scene scene, string message, short id, int decay, int[] padding, int wrap) {
 			Scene message_scene = new Scene();
-			GenericDrawableText visibility = new GenericDrawableText(font_text, format_text, message, (padding != null)?padding:new int[]{LAYOUT_MESSAGE_PADDING, LAYOUT_MESSAGE_PADDING, LAYOUT_MESSAGE_PADDING, LAYOUT_MESSAGE_PADDING});
+			GenericDrawableText visibility = new GenericDrawableText(font_text, new ParagraphFormat(format_text.Spacing, format_text.Leading, format_text.HAlignment | format_text.VAlignment | format_text.TextAlignment, wrap), message, (padding != null)?padding:new int[]{LAYOUT_MESSAGE_PADDING, LAYOUT_MESSAGE_PADDING, LAYOUT_MESSAGE_PADDING, LAYOUT_MESSAGE_PADDING});
 			visibility.Color = PadColor;
 			message_scene.addSprite(new Sprite(new Actor(visibility)));
 			message_scene.loc[0] = scene.Bounds[2] / 2;

@@ -280,6 +280,7 @@ namespace com.galvetia.multipacks.generic {
 				}
 				
 				selection.channel = value;
+				arrows.channel = value;
 				// The parent is re-sorted after the channels change, so that draw order reflects
 				// them.
 				parent.zSort();
@@ -294,7 +295,8 @@ namespace com.galvetia.multipacks.generic {
 		}
 		
 		/// <summary>
-		/// These setters touch arrow sprites that are null on an axis with only one cell.
+		/// These setters touch arrow sprites only on an axis with more than one cell; the others
+		/// are null.
 		/// </summary>
 		public virtual int HArrowLocation {
 			set {
@@ -318,8 +320,10 @@ namespace com.galvetia.multipacks.generic {
 		
 		public virtual int VArrowLocation {
 			set {
-				up_arrow.loc[0] = value;
-				down_arrow.loc[0] = value;
+				if (n_rows > 1) {
+					up_arrow.loc[0] = value;
+					down_arrow.loc[0] = value;
+				}
 			}
 		}
 		
@@ -449,11 +453,13 @@ namespace com.galvetia.multipacks.generic {
 			set {
 				// With true, both limits are always reset. With false, a limit that a wrap pinned
 				// to the centre keeps that value, so the slide stops at the centre after the wrap.
+				// The vertical range mirrors the horizontal one: fully off the top to just past
+				// the parent height.
 				if (value || selection_v_motion.getProperty(LegacyMotion.LEFT) != centre_y) {
-					selection_v_motion.setProperty(LegacyMotion.LEFT, Movie.Round(button.Top));
+					selection_v_motion.setProperty(LegacyMotion.LEFT, Movie.Round(0 - (button.Bounds[1] + button.Bounds[3])));
 				}
 				if (value || selection_v_motion.getProperty(LegacyMotion.RIGHT) != centre_y) {
-					selection_v_motion.setProperty(LegacyMotion.RIGHT, Movie.Round(height + button.Bottom));
+					selection_v_motion.setProperty(LegacyMotion.RIGHT, Movie.Round(height - button.Bounds[1]));
 				}
 			}
 		}
@@ -760,8 +766,10 @@ namespace com.galvetia.multipacks.generic {
 			set {
 				centre_x = value;
 				selection.loc[0] = centre_x;
-				up_arrow.loc[0] = centre_x;
-				down_arrow.loc[0] = centre_x;
+				if (n_rows > 1) {
+					up_arrow.loc[0] = centre_x;
+					down_arrow.loc[0] = centre_x;
+				}
 				// The hotspot zones are rebuilt because they are placed around the moved
 				// selection.
 				initHotspots();
@@ -772,8 +780,10 @@ namespace com.galvetia.multipacks.generic {
 			set {
 				centre_y = value;
 				selection.loc[1] = centre_y;
-				left_arrow.loc[1] = centre_y;
-				right_arrow.loc[1] = centre_y;
+				if (n_columns > 1) {
+					left_arrow.loc[1] = centre_y;
+					right_arrow.loc[1] = centre_y;
+				}
 				initHotspots();
 			}
 		}
@@ -799,10 +809,10 @@ namespace com.galvetia.multipacks.generic {
 				}
 				if (System.Math.Abs(dy) > MenuMovie.GRID_SIZE / 2) {
 					if (dy > 0) {
-						keyDown(1);
+						keyDown(6);
 					}
 					else {
-						keyDown(6);
+						keyDown(1);
 					}
 					swiped = true;
 					return true;

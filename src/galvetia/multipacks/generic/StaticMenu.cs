@@ -396,7 +396,7 @@ namespace com.galvetia.multipacks.generic
             {
                 
                 case EDGE_TOP:
-                    this.Top = 0;
+                    this.Bottom = 0;
                     direction = Directions.Vertical;
                     set_speed = this.POPUP_SPEED_INIT;
                     this.sticky_start = loc[1];
@@ -818,7 +818,7 @@ namespace com.galvetia.multipacks.generic
                 g.SetColor(colour_background);
                 g.FillRect(0, 0, this.button_width, this.button_height);
             }
-            if (n == this.selected_option && actor_button.Anim.Length > 0)
+            if (n == this.selected_option && actor_button.Anim.Length > 1)
             {
                 actor_button.Frame = 1;
             }
@@ -1021,6 +1021,11 @@ namespace com.galvetia.multipacks.generic
             {
                 ((Sprite)option_sprites.NextElement()).kill();
             }
+            Enumeration option_icons = this.options_icons.Elements();
+            while (option_icons.HasMoreElements())
+            {
+                ((Sprite)option_icons.NextElement()).kill();
+            }
             this.options_text.RemoveAllElements();
             this.options_icons.RemoveAllElements();
             this.options_gtext.RemoveAllElements();
@@ -1040,8 +1045,8 @@ namespace com.galvetia.multipacks.generic
         public override void  clear()
         {
             this.removeOptions();
-            // Drops the shared pool for every instance. The next menu built recreates it.
-            options_images = null;
+            // Drops the shared pool for every instance; addOption and initOffscreenImages refill it.
+            options_images = new Vector();
         }
         
         public override bool drawToScreen(float fh, float fv, Graphics g)
