@@ -3,6 +3,7 @@ using System.IO;
 using com.alremex.meat;
 using com.alremex.meat.gameutil;
 using com.alremex.meat.java;
+using com.alremex.meat.legacy;
 using com.alremex.meat.platform.xna;
 using com.galvetia.multipacks.generic;
 using Microsoft.Xna.Framework.Input;
@@ -19,6 +20,8 @@ namespace FlappingBird.Tests
 			using (GameRun run = new GameRun(storage))
 			{
 				Assert.Equal(MenuMovie.MODE_SELECT_LANGUAGE, run.Movie.mode);
+				// No saved settings: the effects play at their own volume.
+				Assert.Equal(MenuMovie.FX_VOLUME, MEAT.Platform.MediaInterface.FxVolume);
 				run.ChooseLanguage(1);
 				Assert.Equal(MenuMovie.MODE_OPTION_SELECT, run.Movie.mode);
 				Assert.StartsWith("Comment jouer", run.Movie.getProperty("FlappingBird0"));
@@ -27,6 +30,13 @@ namespace FlappingBird.Tests
 			{
 				r.ReadBytes(14);
 				Assert.Equal(12042, r.ReadInt16());
+			}
+			// The next start offers the saved language first.
+			using (GameRun run = new GameRun(storage))
+			{
+				Assert.Equal(MenuMovie.ID_LANGUAGE_FR, run.Movie.language_id);
+				run.Key(Keys.Enter);
+				Assert.StartsWith("Comment jouer", run.Movie.getProperty("FlappingBird0"));
 			}
 		}
 
@@ -257,6 +267,59 @@ namespace FlappingBird.Tests
 				string shown = GameRun.Get<DrawableGraphicalText>(password, "d_text1").Text;
 				Assert.Equal(3, shown.Length);
 				Assert.StartsWith("**", shown);
+			}
+		}
+
+		/// <summary>A host for a scrolling menu, as MenuMovie is one.</summary>
+		class MenuHost : ScrollingMenuParent
+		{
+			public Scene scene = new Scene();
+			public void addSprite(Sprite sprite) { scene.addSprite(sprite); }
+			public int[] Bounds { get { return new[] { 0, 0, 640, 960 }; } }
+			public Sprite setSelection(int id, int x, int y) { return new Sprite(new Actor(new DrawableRect(-20, -5, 40, 20))); }
+			public bool select(int id, Sprite selection, int x, int y) { return true; }
+			public void buttonInPosition(int id, Sprite selection, int x, int y) { }
+			public void zSort() { }
+		}
+
+		[Fact]
+		public void MenusKeepTheirArrowsButtonsAndSlidesAndMessagesWrap()
+		{
+			using (GameRun run = new GameRun(GameRun.NewStorage()))
+			{
+				// One row: no vertical arrows to place; one column: no horizontal ones.
+				ScrollingMenu row = new ScrollingMenu(1, new MenuHost(), 3, 1, 0, 0, 320, 480);
+				row.VArrowLocation = 100;
+				row.CentreX = 300;
+				ScrollingMenu column = new ScrollingMenu(2, new MenuHost(), 1, 3, 0, 0, 320, 480);
+				column.CentreY = 400;
+				column.Channel = 7;
+				Assert.Equal(7, GameRun.Get<Scene>(column, "arrows").channel);
+				// The vertical slide runs from wholly above the parent to wholly below it.
+				Bounce slide = GameRun.Get<Bounce>(column, "selection_v_motion");
+				Assert.Equal(-15, slide.getProperty(LegacyMotion.LEFT));
+				Assert.Equal(965, slide.getProperty(LegacyMotion.RIGHT));
+				// A downward swipe moves the selection down.
+				Scene selection = GameRun.Get<Scene>(column, "selection");
+				column.pointerEvent(selection, new PointerEvent(), PointerEvent.PRESSED, 320, 480);
+				column.pointerEvent(selection, new PointerEvent(), PointerEvent.DRAGGED, 320, 480 + MenuMovie.GRID_SIZE);
+				Assert.True(slide.getProperty(Bounce.FP_VELOCITY) > 0);
+
+				// A one-frame button is drawn as it is; a cleared menu takes options again and
+				// leaves no icon behind; from the top edge the menu starts above the screen.
+				Actor icon = new Actor(new DrawableRect(0, 0, 10, 10));
+				StaticMenu menu = new StaticMenu(run.Movie, new Actor(new DrawableRect(0, 0, 200, 40)), run.Movie.DefaultGraphicalFont);
+				menu.addOption("one", icon, 1);
+				Sprite shown = (Sprite)GameRun.Get<Vector>(menu, "options_icons").ElementAt(0);
+				menu.clear();
+				Assert.False(shown.getFlag(Sprite.ALIVE));
+				menu.addOption("two", null, 2);
+				menu.popup(StaticMenu.EDGE_TOP, 300);
+				Assert.Equal(0, menu.Bottom, 3);
+
+				Scene screen = new Scene(0, 0, 640, 960);
+				Sprite message = run.Movie.createTextMessage(screen, string.Join(" ", new string[40]).Replace(" ", "m "), 1, 0, null, 300);
+				Assert.True(((Scene)message).Root.Actor.Bounds[2] <= 300 + 2 * MenuMovie.LAYOUT_MESSAGE_PADDING);
 			}
 		}
 

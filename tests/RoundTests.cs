@@ -256,6 +256,67 @@ namespace FlappingBird.Tests
 				Assert.False(agent.isHighscore(0, 30, false));
 				Assert.True(agent.isHighscore(0, 30, true));
 				Assert.True(agent.isHighscore(0, 31, false));
+				// With no lower entry, only an accepted tie enters.
+				int[] scores = GameRun.Get<int[][]>(agent, "scores")[0];
+				for (int i = 0; i < scores.Length; i++) scores[i] = 100;
+				Assert.False(agent.isHighscore(0, 100, false));
+				Assert.True(agent.isHighscore(0, 100, true));
+			}
+		}
+
+		[Fact]
+		public void ACorruptTableGivesTheDefaultNamesWithTheDefaultScores()
+		{
+			string storage = GameRun.NewStorage();
+			Directory.CreateDirectory(storage);
+			using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(storage, "highscore_agent"))))
+			{
+				w.Write("joe");
+				w.Write(5);
+				w.Write("ann");
+			}
+			using (GameRun run = new GameRun(storage))
+			{
+				HighscoreAgent agent = (HighscoreAgent)run.Movie.highscore_agent;
+				Assert.Equal(HighscoreAgent.anonymous, GameRun.Get<string[][]>(agent, "names")[0][0]);
+				Assert.Equal("", HighscoreAgent.DefaultName);
+			}
+		}
+
+		/// <summary>Records where it is drawn.</summary>
+		class RecordingDrawable : Drawable
+		{
+			public float x;
+			public bool draw(Graphics g, float loch, float locv) { x = loch; return true; }
+			public MEATRectangle Bounds { get { return new MEATRectangle(0, 0, 10, 10); } }
+		}
+
+		[Fact]
+		public void TheHudAndTheParallaxLayersKeepTheirPlacesAndSpeeds()
+		{
+			using (GameRun run = RoundTests.StartRound(GameRun.NewStorage()))
+			{
+				FlappingBirdGame round = run.Round;
+				Assert.NotNull(new ArcadeGame.HUDBackground(round).Bounds);
+				RecordingDrawable hud = new RecordingDrawable();
+				round.actor_hud = new Actor(hud);
+				round.renderHUDBackground(MEAT.Platform.Graphics, 100, 0);
+				Assert.Equal(100 + MenuMovie.game_width / 2, hud.x);
+
+				ParallaxLayer layer = new ParallaxLayer("flowers.png", -4);
+				layer.min_height = 10;
+				layer.max_height = 20;
+				GameRun.Get<Sprite>(layer, "last_sprite").Left = 0;
+				float left = GameRun.Get<Sprite>(layer, "last_sprite").Right;
+				layer.update();
+				Sprite added = GameRun.Get<Sprite>(layer, "last_sprite");
+				Assert.Equal(left, added.Left, 3);
+				Assert.InRange(added.loc[1], 10, 20);
+				// Stopped and restarted while sped up, every copy keeps the doubled speed.
+				layer.SpeedUp();
+				layer.Scrolling = false;
+				layer.Scrolling = true;
+				for (Sprite s = layer.Root; s != null; s = s.next) Assert.Equal(-8, s.HMotion.Velocity);
 			}
 		}
 
