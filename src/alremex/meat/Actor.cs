@@ -51,103 +51,56 @@ namespace com.alremex.meat
 
         #region Members
 
-        #region Members: public boolean debug;
         public bool debug;
-		#endregion
-		#region Members: internal MEATRectangle collision_buffer = new MEATRectangle();
 		internal MEATRectangle collision_buffer = new MEATRectangle();
-		#endregion
-		#region Members: public boolean check_collisions = true;
 		public bool check_collisions = true;
-		#endregion
-		#region Members: private int frame;
 		private int frame;
-		#endregion
-		#region Members: private int last_frame = -1;
 		private int last_frame = -1;
-		#endregion
-		#region Members: private int sequence;
 		private int sequence;
-		#endregion
-		#region Members: private int[] sequence_array;
 		private int[] sequence_array;
-		#endregion
-		#region Members: internal boolean freeze_Renamed;
-		internal bool freeze_Renamed;
-		#endregion
-		#region Members: private int frame_rate = 1;
+		internal bool frozen;
 		/// <summary>
 		/// Number of update ticks per frame step; 1 advances the frame on every distinct tick.
 		/// </summary>
 		private int frame_rate = 1;
-		#endregion
-        #region Members: private int max_sequences = 65535;
         /// <summary>
-        /// Completed passes allowed before the actor goes DEAD. The default of 65535 equals
-        /// FOREVER, so the animation runs indefinitely.
+        /// Completed passes allowed before the actor goes DEAD. The default, FOREVER, lets the
+        /// animation run indefinitely.
         /// </summary>
         [NonSerialized]
-        private int max_sequences = 65535;
-        #endregion
-        #region Members: private int bounce_count;
+        private int max_sequences = FOREVER;
         [NonSerialized]
         private int bounce_count;
-		#endregion
-		#region Members: private int mode;
 		private int mode;
-		#endregion
-        #region Members: private int direction = 3;
         [NonSerialized]
-        private int direction = 3;
-        #endregion
-        #region Members: private boolean visible = true;
+        private int direction = FORWARD;
         [NonSerialized]
         private bool visible = true;
-		#endregion
-		#region Members: private int updates;
 		[NonSerialized]
         private int updates;
-		#endregion
-		#region Members: internal Actor next_actor;
 		internal Actor next_actor;
-		#endregion
-		#region Members: private float scale = 1f;
 		/// <summary>
 		/// Kept so that reset() can apply the same scale again after the frame list changes.
 		/// </summary>
 		private float scale = 1f;
-		#endregion
-        #region Members: private int last_updated;
         [NonSerialized]
         private int last_updated;
-        #endregion
-        #region Members: private Drawable[] picture_array = new Drawable[0];
         private Drawable[] picture_array = new Drawable[0];
-        #endregion
-        #region Members: private MEATRectangle bounds;
         private MEATRectangle bounds;
-        #endregion
-        #region Members: private boolean last_update_result = true;
         private bool last_update_result = true;
-        #endregion
 
         #endregion
 
         #region Factory Methods
 
-        #region FORWARD: public Actor()
         public Actor() : this( empty_frame ) 
 		{
 		}
-        #endregion
 
-        #region SPLIT: public Actor(Image i)
         public Actor(Image i) : this(new DrawableImage(i))
 		{
 		}
-        #endregion
 
-        #region DIRECTION: public Actor(Image image, int x, int y, int frame_width, int frame_height, int n_frames)
         /// <summary>
         /// Cuts n_frames cells of frame_width by frame_height from a sprite sheet, starting at (x,
         /// y).
@@ -156,8 +109,6 @@ namespace com.alremex.meat
             : this(image, x, y, frame_width, frame_height, n_frames, Directions.Horizontal, int.MaxValue)
 		{
 		}
-        #endregion
-        #region DIRECTION: public Actor(Image image, int x, int y, int frame_width, int frame_height, int n_frames, Directions direction, int wrap)
         /// <summary>
         /// wrap gives the number of cells per row (Horizontal) or column (Vertical) before moving
         /// to the next one. int.MaxValue disables wrapping. Example: wrap 4 with Horizontal places
@@ -207,16 +158,13 @@ namespace com.alremex.meat
 				}
 			}
 		}
-        #endregion
 
-        #region SPLIT: public Actor(Drawable p)
         public Actor(Drawable p)
 		{
 			addDrawable(p);
 			calculateBounds();
             calculateCollisionBounds();
 		}
-        #endregion
 
         public Actor(bool autoDrawable)
         {
@@ -232,7 +180,6 @@ namespace com.alremex.meat
 
         #region Methods
 
-        #region SPLIT: public boolean draw(Graphics g, float h, float v)
         /// <summary>
         /// Returns false once the animation is DEAD, so the caller can drop the actor. A hidden
         /// actor still returns true.
@@ -249,37 +196,27 @@ namespace com.alremex.meat
 			}
 			return picture_array[frame].draw(g, (int)System.Math.Round(h), (int)System.Math.Round(v));
 		}
-        #endregion
 
-        #region SPLIT: public virtual int count()
         public virtual int count()
         {
             return picture_array.Length;
         }
-        #endregion
 
-        #region SPLIT: public virtual void freeze()
         public virtual void freeze()
 		{
-			freeze_Renamed = true;
+			frozen = true;
 		}
-        #endregion
 
-        #region SPLIT: public virtual Drawable getFrame(int frame)
         public virtual Drawable getFrame(int frame)
         {
             return picture_array[frame];
         }
-        #endregion
 
-        #region SPLIT: public virtual void thaw()
         public virtual void thaw()
 		{
-			freeze_Renamed = false;
+			frozen = false;
 		}
-        #endregion
 
-        #region SPLIT: public virtual void Mode(int mode)
         public virtual int Mode
 		{
             set
@@ -287,9 +224,7 @@ namespace com.alremex.meat
                 mode = value;
             }
         }
-        #endregion
 
-        #region SPLIT: public virtual void Frame(int frame)
         public virtual int Frame
 		{
             get
@@ -307,9 +242,7 @@ namespace com.alremex.meat
                 updates = 0;
             }
 		}
-        #endregion
 
-        #region SPLIT: public Drawable Drawable
         public Drawable Drawable
 		{
 			get
@@ -321,9 +254,7 @@ namespace com.alremex.meat
 				return picture_array[frame];
 			}
 		}
-        #endregion
 
-        #region SPLIT: public Drawable getDrawable(int i)
         public Drawable getDrawable(int i)
         {
             if(picture_array == null || i >= picture_array.Length || i < 0)
@@ -332,9 +263,7 @@ namespace com.alremex.meat
             }
             return picture_array[i];
         }
-        #endregion
 
-        #region SPLIT: public virtual void incFrame()
         public virtual void incFrame()
         {
             if(frame < picture_array.Length - 1)
@@ -342,9 +271,7 @@ namespace com.alremex.meat
                 frame++;
             }
         }
-        #endregion
 
-        #region SPLIT: public virtual void decFrame()
         public virtual void decFrame()
         {
             if(frame > 0)
@@ -352,9 +279,7 @@ namespace com.alremex.meat
                 frame--;
             }
         }
-        #endregion
 
-        #region SPLIT: public virtual void LastFrame(int last_frame)
         public virtual int LastFrame
 		{
             set
@@ -365,9 +290,7 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
 
-        #region SPLIT: public virtual void addDrawable(Drawable p)
         /// <summary>
         /// Each call allocates a new array and recomputes bounds through reset(), so adding N
         /// frames costs O(N²) copying.
@@ -380,9 +303,7 @@ namespace com.alremex.meat
             picture_array = temp;
             reset();
         }
-        #endregion
 
-        #region SPLIT: public virtual void addDrawable(Drawable p, int i)
         /// <summary>
         /// i must lie between 0 and Length inclusive, or Array.Copy throws.
         /// </summary>
@@ -395,16 +316,12 @@ namespace com.alremex.meat
             picture_array = temp;
             reset();
         }
-        #endregion
 
-        #region SPLIT: public virtual void setDrawable(Drawable d, int i)
         public virtual void setDrawable(Drawable d, int i)
         {
             picture_array[i] = d;
         }
-        #endregion
 
-        #region SPLIT: private void reset()
         private void reset()
         {
             calculateBounds();
@@ -414,7 +331,6 @@ namespace com.alremex.meat
                 Scale = scale;
             }
         }
-        #endregion
 
         public void replay()
         {
@@ -423,7 +339,6 @@ namespace com.alremex.meat
             bounce_count = 0;
         }
 
-        #region SPLIT: public virtual void removeDrawable(int index)
         /// <summary>
         /// Shifts later frames down one slot, then truncates. An index past the end just drops the
         /// last frame, and an empty array throws.
@@ -440,9 +355,7 @@ namespace com.alremex.meat
             picture_array = x;
             reset();
         }
-        #endregion
 
-        #region SPLIT: public Actor NextActor
         public virtual Actor NextActor
 		{
 			get
@@ -454,9 +367,7 @@ namespace com.alremex.meat
 				next_actor = value;
 			}
 		}
-        #endregion
 
-        #region SPLIT: public virtual boolean forceUpdate()
         /// <summary>
         /// update_counter is cleared so the early-return guard in update() passes, then restored. A
         /// random time stamp is very unlikely to match last_updated, which would otherwise skip the
@@ -470,9 +381,7 @@ namespace com.alremex.meat
 			Movie.update_counter = old_uc;
 			return result;
 		}
-        #endregion
 
-        #region SPLIT: boolean update(int time_stamp)
         /// <summary>
         /// Advances the animation at most once per time stamp. Returns false once the actor has
         /// gone DEAD, and repeats the previous result when the call is skipped.
@@ -592,9 +501,7 @@ namespace com.alremex.meat
 			}
 			return true;
 		}
-        #endregion
 
-        #region SPLIT: public virtual void Anim(Drawable[] anim)
         /// <summary>
         /// The setter keeps the caller's array without copying it, so sharing one array links
         /// actors. duplicate() relies on that sharing.
@@ -613,9 +520,7 @@ namespace com.alremex.meat
 				reset();
 			}
 		}
-        #endregion
 
-        #region SPLIT: public virtual void MaxSequences(int max_sequences)
         /// <summary>
         /// Resets the pass count and brings an out-of-range or DEAD frame back to 0, which makes a
         /// finished actor playable again.
@@ -633,13 +538,11 @@ namespace com.alremex.meat
                 }
                 if (picture_array.Length == 1)
                 {
-                    freeze_Renamed = false;
+                    frozen = false;
                 }
             }
         }
-        #endregion
 
-        #region SPLIT: public virtual void Sequence(int[] sequence)
         /// <summary>
         /// Switches to SEQUENCE mode. An empty array throws on value[0].
         /// </summary>
@@ -653,9 +556,7 @@ namespace com.alremex.meat
 				frame = value[0];
 			}
 		}
-        #endregion
 
-        #region SPLIT: public virtual int FrameRate
         public virtual int FrameRate
 		{
 			get
@@ -667,9 +568,7 @@ namespace com.alremex.meat
 				frame_rate = value;
 			}
 		}
-        #endregion
 
-        #region SPLIT: public virtual void Direction(int dir)
         public virtual int Direction
 		{
 			set
@@ -677,18 +576,14 @@ namespace com.alremex.meat
 				direction = value;
 			}
 		}
-        #endregion
 
-        #region SPLIT: public virtual boolean Frozen
         public virtual bool Frozen
 		{
 			get
 			{
-				return freeze_Renamed;
+				return frozen;
 			}
 		}
-        #endregion
-        #region SPLITIT: public virtual void CollisionBounds(MEATRectangle rect)
         public virtual MEATRectangle CollisionBounds
 		{
 			get
@@ -701,16 +596,12 @@ namespace com.alremex.meat
                 collision_buffer.CopyFrom(value);
 			}
         }
-        #endregion
-        #region SPLIT: public virtual void setCollisionBounds()
         public virtual void setCollisionBounds()
         {
             clearBounds();
             calculateBounds();
             calculateCollisionBounds();
         }
-        #endregion
-        #region SPLIT: public void calculateCollisionBounds()
         /// <summary>
         /// A collision box is derived from the bounds only while its width and height are both 0. A
         /// box set explicitly survives changes to the frames.
@@ -723,9 +614,7 @@ namespace com.alremex.meat
                 collision_buffer.CopyFrom(rect);
             }
         }
-        #endregion
 
-        #region SPLIT: public MEATRectangle Bounds
         public MEATRectangle Bounds
 		{
 			get
@@ -745,14 +634,10 @@ namespace com.alremex.meat
 				bounds.CopyFrom(value);
             }
         }
-        #endregion
-        #region SPLIT: public virtual void clearBounds()
         public virtual void clearBounds()
 		{
 			calculateBounds();
 		}
-        #endregion
-        #region SPLIT: private void calculateBounds()
         /// <summary>
         /// Bounds are the union of every frame's bounds. The first frame is the seed; if its bounds
         /// are null, the previous bounds are kept.
@@ -813,9 +698,7 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
 
-        #region SPLIT: public virtual void clear()
         public virtual void clear()
         {
             // The shared blank actor must never be emptied.
@@ -831,9 +714,7 @@ namespace com.alremex.meat
             calculateBounds();
             reset();
         }
-        #endregion
 
-        #region SPLIT: public virtual Actor duplicate()
         /// <summary>
         /// Frames and the sequence array are shared with this actor, the frames in an array of the
         /// copy's own, so clearing one leaves the other drawn. Every setting is applied through
@@ -857,7 +738,7 @@ namespace com.alremex.meat
                 duplicate.Sequence = sequence_array;
             }
 
-            if (freeze_Renamed == true)
+            if (frozen == true)
             {
                 duplicate.freeze();
             }
@@ -868,9 +749,7 @@ namespace com.alremex.meat
 
             return duplicate;
         }
-        #endregion
 
-        #region SPLITIT: public float Scale {set,get}
         /// <summary>
         /// Scales both boxes from the unscaled bounds. The collision box is cleared first so
         /// calculateBounds-derived values are rebuilt; a custom collision box is therefore lost on
@@ -900,9 +779,7 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
 
-        #region SPLIT: public int Length
         public int Length
         {
             get
@@ -910,9 +787,7 @@ namespace com.alremex.meat
                 return Anim.Length;
             }
         }
-        #endregion
 
-        #region SPLIT: public static Actor Blank
         public static Actor Blank
         {
             get
@@ -920,7 +795,6 @@ namespace com.alremex.meat
                 return blank_actor;
             }
         }
-        #endregion
 
         #endregion
     }

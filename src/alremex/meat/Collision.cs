@@ -13,29 +13,14 @@ namespace com.alremex.meat
     public class Collision
     {
         #region Members
-        #region Members: private MEATVector axis_a;
         private MEATVector axis_a;
-        #endregion
-        #region Members: private MEATVector axis_b;
         private MEATVector axis_b;
-        #endregion
-        #region Members: internal Object object_a;
         internal object object_a;
-        #endregion
-        #region Members: internal Object object_b;
         internal object object_b;
-        #endregion
-        #region Members: internal Sprite sprite_a;
         internal Sprite sprite_a;
-        #endregion
-        #region Members: internal Sprite sprite_b;
         internal Sprite sprite_b;
-        #endregion
-        #region Members: private float overlap;
         private float overlap;
         #endregion
-        #endregion
-        #region SPLIT: public Collision(float overlap, float axis_a_x, float axis_a_y, Object a, float axis_b_x, float axis_b_y, Object b)
         public Collision(float overlap, float axis_a_x, float axis_a_y, object a, float axis_b_x, float axis_b_y, object b)
         {
             this.overlap = overlap;
@@ -44,8 +29,6 @@ namespace com.alremex.meat
             object_a = a;
             object_b = b;
         }
-        #endregion
-        #region SPLIT: public MEATVector GetAxisForObject(Object o)
         public MEATVector GetAxisForObject(Object o)
         {
             if (o == object_a)
@@ -63,8 +46,6 @@ namespace com.alremex.meat
 
             return null;
         }
-        #endregion
-        #region SPLIT: public MEATVector GetAxisForSprite(Sprite s)
         public MEATVector GetAxisForSprite(Sprite s)
         {
             if (s == sprite_a)
@@ -80,8 +61,6 @@ namespace com.alremex.meat
 
             return null;
         }
-        #endregion
-        #region SPLIT: public void PushBackSprite(Sprite sprite)
         /// <summary>
         /// Moves the sprite the full overlap distance. Sprites that are not part of this collision
         /// are ignored.
@@ -97,8 +76,6 @@ namespace com.alremex.meat
             sprite.loc[0] += axis.Vector[0];
             sprite.loc[1] += axis.Vector[1];
         }
-        #endregion
-        #region SPLIT: public void PushBackSprites()
         /// <summary>
         /// Each sprite moves half the overlap along its own axis, so together they separate
         /// exactly. Both sprite_a and sprite_b must be set, or this throws.
@@ -113,8 +90,6 @@ namespace com.alremex.meat
             sprite_b.loc[0] += (axis_b.Vector[0] / 2);
             sprite_b.loc[1] += (axis_b.Vector[1] / 2);
         }
-        #endregion
-        #region SPLIT: public float OverlapDistance
         public float OverlapDistance
         {
             get
@@ -122,6 +97,5 @@ namespace com.alremex.meat
                 return overlap;
             }
         }
-        #endregion
     }
 }

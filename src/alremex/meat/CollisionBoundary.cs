@@ -11,44 +11,21 @@ namespace com.alremex.meat
     /// </summary>
     public class CollisionBoundary
     {
-        #region Constants: public const TYPE_CONVEX_POLYGON = 0;
         public const int TYPE_CONVEX_POLYGON = 0;
-        #endregion
-        #region Constants: public const TYPE_CIRCLE = 1;
         public const int TYPE_CIRCLE = 1;
-        #endregion
-        #region Constants: public const TYPE_RECTANGLE = 2;
         public const int TYPE_RECTANGLE = 2;
-        #endregion
 
         #region Members
-        #region Members: private int type;
         private int type;
-        #endregion
-        #region Members: public MEATPolygon polygon;
         public MEATPolygon polygon;
-        #endregion
-        #region Members: public MEATCircle circle;
         public MEATCircle circle;
-        #endregion
-        #region Members: private float scale_x;
         private float scale_x;
-        #endregion
-        #region Members: private float scale_y;
         private float scale_y;
-        #endregion
-        #region Members: private float rotation;
         private float rotation;
-        #endregion
-        #region Members: internal Sprite sprite;
         internal Sprite sprite;
-        #endregion
-        #region Members: private float[] loc = new float[2];
         private float[] loc = new float[2];
-        #endregion
 
         #endregion
-        #region SPLIT: private CollisionBoundary()
         /// <summary>
         /// Private so that instances are only built through the From factories, which always set
         /// type and its matching shape.
@@ -59,8 +36,6 @@ namespace com.alremex.meat
             scale_y = 1;
             rotation = 0;
         }
-        #endregion
-        #region SPLIT: public static CollisionBoundary FromConvexPolygon(float[][] points)
         public static CollisionBoundary FromConvexPolygon(float[][] points)
         {
             CollisionBoundary result = new CollisionBoundary();
@@ -68,8 +43,6 @@ namespace com.alremex.meat
             result.type = TYPE_CONVEX_POLYGON;
             return result;
         }
-        #endregion
-        #region SPLIT: public static CollisionBoundary FromRect(MEATRectangle rect)
         public static CollisionBoundary FromRect(MEATRectangle rect)
         {
             CollisionBoundary result = new CollisionBoundary();
@@ -77,8 +50,6 @@ namespace com.alremex.meat
             result.type = TYPE_RECTANGLE;
             return result;
         }
-        #endregion
-        #region SPLIT: public static CollisionBoundary FromRect(float x, float y, float width, float height)
         public static CollisionBoundary FromRect(float x, float y, float width, float height)
         {
             CollisionBoundary result = new CollisionBoundary();
@@ -86,8 +57,6 @@ namespace com.alremex.meat
             result.type = TYPE_RECTANGLE;
             return result;
         }
-        #endregion
-        #region SPLIT: public static CollisionBoundary FromCircle(float radius)
         public static CollisionBoundary FromCircle(float radius)
         {
             CollisionBoundary result = new CollisionBoundary();
@@ -95,8 +64,6 @@ namespace com.alremex.meat
             result.type = TYPE_CIRCLE;
             return result;
         }
-        #endregion
-        #region SPLIT: public CollisionBoundary Clone()
         /// <summary>
         /// The shape is deep-cloned, but sprite and location are not carried over.
         /// </summary>
@@ -134,8 +101,6 @@ namespace com.alremex.meat
 
             return c;
         }
-        #endregion
-        #region SPLIT: public void Draw(Graphics g, int h, int v)
         public void Draw(Graphics g, int h, int v)
         {
             switch (type)
@@ -154,8 +119,6 @@ namespace com.alremex.meat
                     }
             }
         }
-        #endregion
-        #region SPLIT: internal void SetLocation(float x, float y)
         internal void SetLocation(float x, float y)
         {
             loc[0] = x;
@@ -177,8 +140,6 @@ namespace com.alremex.meat
                     }
             }
         }
-        #endregion
-        #region SPLIT: public float Scale {set}
         public float Scale
         {
             set
@@ -204,8 +165,6 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
-        #region SPLIT: public float ScaleX {set,get}
         public float ScaleX
         {
             get
@@ -235,8 +194,6 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
-        #region SPLIT: public float ScaleY {set,get}
         public float ScaleY
         {
             get
@@ -265,8 +222,6 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
-        #region SPLIT: public float Rotation {set,get}
         public float Rotation
         {
             get
@@ -295,8 +250,6 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
-        #region SPLIT: public MEATRectangle BoundingBox
         public MEATRectangle BoundingBox
         {
             get
@@ -323,8 +276,6 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
-        #region SPLIT: public bool ContainsPoint(float x, float y)
         public bool ContainsPoint(float x, float y)
         {
             switch (type)
@@ -348,8 +299,6 @@ namespace com.alremex.meat
                     }
             }
         }
-        #endregion
-        #region SPLIT: public Collision CollidesWith(CollisionBoundary c)
         /// <summary>
         /// The sprite pairing in the result is keyed by which shape the test reported as object_a.
         /// Pairing is only filled in when this boundary has a sprite.
@@ -411,6 +360,5 @@ namespace com.alremex.meat
 
             return result;
         }
-        #endregion
     }
 }

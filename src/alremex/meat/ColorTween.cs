@@ -14,29 +14,14 @@ namespace com.alremex.meat
     public class ColorTween
     {
         #region Members
-        #region Members: private Tween tween;
         private Tween tween;
-        #endregion
-        #region Members: private MEATColor start;
         private MEATColor start;
-        #endregion
-        #region Members: private MEATColor stop;
         private MEATColor stop;
-        #endregion
-        #region Members: private MEATColor current;
         private MEATColor current;
-        #endregion
-        #region Members: private ColorTween next_tween;
         private ColorTween next_tween;
-        #endregion
-        #region Members: private ColorTween proxy;
         private ColorTween proxy;
-        #endregion
-        #region Members: private ColorTween master;
         private ColorTween master;
         #endregion
-        #endregion
-        #region SPLIT: public ColorTween(MEATColor start, MEATColor stop, int n_frames, Tween.TweenAlgorithm algorithm)
         public ColorTween(MEATColor start, MEATColor stop, int n_frames, Tween.TweenAlgorithm algorithm)
         {
             // The Tween range starts with the red channel; each channel getter resets Start and
@@ -47,8 +32,6 @@ namespace com.alremex.meat
             this.stop = stop;
             current = new MEATColor();
         }
-        #endregion
-        #region SPLIT: public void TweenAction(Actions action)
         public void TweenAction(Actions action)
         {
             if (action == Actions.Stop)
@@ -56,8 +39,6 @@ namespace com.alremex.meat
                 ActivateNextTween();
             }
         }
-        #endregion
-        #region SPLIT: public void Update()
         public void Update()
         {
             if (proxy != null)
@@ -69,8 +50,6 @@ namespace com.alremex.meat
             // The value is discarded; the call only advances the tween.
             double d_cur = tween.NextValue;
         }
-        #endregion
-        #region SPLIT: public byte CurrentRedValue
         public byte CurrentRedValue
         {
             get
@@ -87,8 +66,6 @@ namespace com.alremex.meat
                 return (byte)Movie.Round((float)tween.CurrentValue);
             }
         }
-        #endregion
-        #region SPLIT: public byte CurrentGreenValue
         public byte CurrentGreenValue
         {
             get
@@ -104,8 +81,6 @@ namespace com.alremex.meat
                 return (byte)Movie.Round((float)tween.CurrentValue);
             }
         }
-        #endregion
-        #region SPLIT: public byte CurrentBlueValue
         public byte CurrentBlueValue
         {
             get
@@ -121,8 +96,6 @@ namespace com.alremex.meat
                 return (byte)Movie.Round((float)tween.CurrentValue);
             }
         }
-        #endregion
-        #region SPLIT: public byte CurrentAlphaValue
         public byte CurrentAlphaValue
         {
             get
@@ -138,8 +111,6 @@ namespace com.alremex.meat
                 return (byte)Movie.Round((float)tween.CurrentValue);
             }
         }
-        #endregion
-        #region SPLIT: public MEATColor CurrentColor
         public MEATColor CurrentColor
         {
             get
@@ -159,8 +130,6 @@ namespace com.alremex.meat
                 return current;
             }
         }
-        #endregion
-        #region SPLIT: public int CurrentFrame
         public int CurrentFrame
         {
             get
@@ -172,8 +141,6 @@ namespace com.alremex.meat
                 tween.CurrentFrame = value;
             }
         }
-        #endregion
-        #region SPLIT: public int MaxIterations
         public int MaxIterations
         {
             get
@@ -185,8 +152,6 @@ namespace com.alremex.meat
                 tween.MaxIterations = value;
             }
         }
-        #endregion
-        #region SPLIT: public ColorTween NextTween
         public ColorTween NextTween
         {
             get
@@ -204,14 +169,10 @@ namespace com.alremex.meat
                 }
             }
         }
-        #endregion
-        #region SPLIT: public void Reset()
         public void Reset()
         {
             tween.Reset();
         }
-        #endregion
-        #region SPLIT: public Actions Action
         public Actions Action
         {
             get
@@ -223,8 +184,6 @@ namespace com.alremex.meat
                 tween.Action = value;
             }
         }
-        #endregion
-        #region SPLIT: private ColorTween ActivateNextTween()
         /// <summary>
         /// Only the head of a chain, the one with no master, holds the proxy. Later links redirect
         /// the head's proxy. A link pointing back to the head clears the proxy, closing a cycle.
@@ -251,6 +210,5 @@ namespace com.alremex.meat
             }
             return next_tween;
         }
-        #endregion
     }
 }

@@ -15,7 +15,7 @@ namespace com.alremex.meat
 		public const bool debug_code = false;
 		public static int version = 18;
 		public static bool hidden = false;
-		public static bool debug_Renamed = false;
+		public static bool debug_mode = false;
 		public static bool CACHE_IMAGES = false;
 		private bool hide_notify;
 		private bool paint_lock = true;

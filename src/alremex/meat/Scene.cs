@@ -265,7 +265,7 @@ namespace com.alremex.meat {
                     display_rect [3] *= ScaleY;
                 }
                 g.SetColor (bgcolor);
-                g.FillRect ((int) Math.Round(display_rect [0] + h_screen_offset), (int) Math.Round(display_rect [1] + v_screen_offset), (int)display_rect.IntWidth, (int)display_rect.IntHeight);
+                g.FillRect ((int) Math.Round(display_rect [0] + h_screen_offset), (int) Math.Round(display_rect [1] + v_screen_offset), display_rect.IntWidth, display_rect.IntHeight);
             }
             // A scene built with the blank actor has no image of its own, so only its children are
             // drawn.

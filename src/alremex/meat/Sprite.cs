@@ -349,7 +349,7 @@ namespace com.alremex.meat
 			if(observer != null && !observer.update(this)) return this.die();
 			if(!update()) return this.die();
 
-			if(!actor.freeze_Renamed && !actor.update(time_stamp)) {
+			if(!actor.frozen && !actor.update(time_stamp)) {
 				// The next actor is replayed before it is assigned, so it starts from its first
 				// frame and the Actor setter tells the observer about the change.
 				if(this.actor.next_actor != null) {//animation has ended, this actor has another actor (whose

@@ -100,7 +100,7 @@ namespace com.alremex.meat.java
             // A fast path copies plain ASCII until the first byte above 127.
             while (count < utflen)
             {
-                c = (int)bytearr[count] & 0xff;
+                c = bytearr[count] & 0xff;
                 if (c > 127) break;
                 count++;
                 chararr[chararr_count++] = (char)c;
@@ -108,7 +108,7 @@ namespace com.alremex.meat.java
 
             while (count < utflen)
             {
-                c = (int)bytearr[count] & 0xff;
+                c = bytearr[count] & 0xff;
                 switch (c >> 4)
                 {
                     case 0:
@@ -131,7 +131,7 @@ namespace com.alremex.meat.java
                         // C3 A9 gives 0xE9.
                         if (count > utflen) throw new System.Exception("malformed input: partial character at end");
 
-                        char2 = (int)bytearr[count - 1];
+                        char2 = bytearr[count - 1];
                         if ((char2 & 0xC0) != 0x80) throw new System.Exception("malformed input around byte " + count);
                         chararr[chararr_count++] = (char)(((c & 0x1F) << 6) | (char2 & 0x3F));
                         break;
@@ -142,8 +142,8 @@ namespace com.alremex.meat.java
                         count += 3;
                         if (count > utflen) throw new System.Exception("malformed input: partial character at end");
 
-                        char2 = (int)bytearr[count - 2];
-                        char3 = (int)bytearr[count - 1];
+                        char2 = bytearr[count - 2];
+                        char3 = bytearr[count - 1];
                         if (((char2 & 0xC0) != 0x80) || ((char3 & 0xC0) != 0x80)) throw new System.Exception("malformed input around byte " + (count - 1));
 
                         char chh = (char)(((c & 0x0F) << 12) | ((char2 & 0x3F) << 6) | ((char3 & 0x3F) << 0));
