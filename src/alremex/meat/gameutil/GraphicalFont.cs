@@ -52,7 +52,7 @@ namespace com.alremex.meat.gameutil
 		public const byte DOTLESS_I = 7;
 		public const byte INVERTED_QUESTION = 8;
 		public const byte INVERTED_EXCLAM = 9;
-		public const byte SCHLOSS = 10;
+		public const byte SHARP_S = 10;
 		public const byte COPYRIGHT = 11;
 		public const byte REGISTERED = 12;
 
@@ -210,11 +210,11 @@ namespace com.alremex.meat.gameutil
 				// Each metric is one unsigned byte holding a single glyph's width in pixels, so
 				// per-glyph widths range from 0 to 255 until they are made cumulative further
 				// down.
-				metrics[i] = (int) input.ReadByte();
+				metrics[i] = input.ReadByte();
 			}
 
-			int ascent = (int) input.ReadByte();
-			int descent = (int) input.ReadByte();
+			int ascent = input.ReadByte();
+			int descent = input.ReadByte();
 			this.cached_text = string.Empty;
 
 			//charmap
@@ -720,7 +720,7 @@ namespace com.alremex.meat.gameutil
 			}
 			// Lines are joined without separators, so charmap indexes match the running offsets
 			// used in drawString.
-			calculateCharMap(((StringBuilder) builder).ToString());
+			calculateCharMap(builder.ToString());
 		}
 
 		/// <summary>
@@ -735,7 +735,7 @@ namespace com.alremex.meat.gameutil
 			// length keep stale data.
 			if (cached_charmap == null || length > cached_charmap.Length)
 			{
-				cached_charmap = RectangularArrays.ReturnRectangularSbyteArray(length, 3);
+				cached_charmap = RectangularArrays.ReturnRectangularByteArray(length, 3);
 			}
 
 			// for all chars
@@ -857,7 +857,7 @@ namespace com.alremex.meat.gameutil
 								// from the output.
 								while (str.Equals("\\n") || (str.Length > 0 && str[0] == '\n'))
 								{
-									string line_ = ((StringBuilder) line).ToString();
+									string line_ = line.ToString();
 									lines.Add(line_);
 									calcWidth(line_, format);
 									line = new StringBuilder();
@@ -881,7 +881,7 @@ namespace com.alremex.meat.gameutil
 								break;
 							}
 						}
-						string line__ = ((StringBuilder) line).ToString();
+						string line__ = line.ToString();
 						lines.Add(line__);
 						calcWidth(line__, format);
 						// str is null only when the words run out, which ends the outer loop.
@@ -926,7 +926,7 @@ namespace com.alremex.meat.gameutil
 				{
 					builder.Append(text[i]);
 				}
-				words.Add(((StringBuilder) builder).ToString());
+				words.Add(builder.ToString());
 			}
 			return words;
 		}
@@ -1094,7 +1094,7 @@ namespace com.alremex.meat.gameutil
 					c = (char) INVERTED_QUESTION;
 					break;
 				case 'ß':
-					c = (char) SCHLOSS;
+					c = (char) SHARP_S;
 					break;
 				case '©':
 					c = (char) COPYRIGHT;
@@ -1122,7 +1122,7 @@ namespace com.alremex.meat.gameutil
 
 			// The fallback returns the numeric code of '%' used as an index into the charmap, not
 			// a lookup of that character.
-			return (byte) DEFAULT_CHAR;
+			return DEFAULT_CHAR;
 		}
 
 		/// <summary>

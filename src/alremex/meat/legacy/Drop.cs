@@ -167,7 +167,7 @@ namespace com.alremex.meat.legacy {
 			// point location is taken from the sprite again.
 			if (sprite.loc[1] != last_loc) {
 				// Something external messed with our motion, depends on onscreen velocity being constant
-				fp_loc = FP.toFP((int)Movie.Round(sprite.loc[1]));
+				fp_loc = FP.toFP(Movie.Round(sprite.loc[1]));
 			}
 			// From here until the end of Update, last_loc holds the fixed point location from
 			// before this frame's step, which the impact extrapolation needs.
@@ -293,7 +293,7 @@ namespace com.alremex.meat.legacy {
 		/// This method will return the value of a given property.
 		/// </summary>
 		/// <param name="property">This is the constant declared for the Motion type. Each property is different for each Motion Class.</param>
-		/// <example>td<pre><code class="LS2-snippet">Drop motion = new Drop(sprite);motion.getProperty(Drop.FP_FRICTION);</code></pre></td>
+		/// <example>Drop motion = new Drop(sprite);motion.getProperty(Drop.FP_FRICTION);</example>
 		/// <category>Drop Motion</category>
 		public sealed override int getProperty(int property) {
 			switch (property) {
@@ -326,7 +326,7 @@ namespace com.alremex.meat.legacy {
 		/// </summary>
 		/// <param name="property">The constant declared for the Motion type. Each property is different for each Motion Class.</param>
 		/// <param name="value">This is the value to pass to the method for the property specified that will change the value currently assigned to it.</param>
-		/// <example>td<pre><code class="LS2-snippet">Drop motion = new Drop(sprite);motion.setProperty(Drop.FP_FRICTION, 512);</code></pre></td>
+		/// <example>Drop motion = new Drop(sprite);motion.setProperty(Drop.FP_FRICTION, 512);</example>
 		/// <category>Drop Motion</category>
 		public sealed override bool setProperty(int property, int value) {
 			switch (property) {

@@ -178,7 +178,7 @@ namespace com.alremex.meat.legacy {
 		/// This method will return the value of a given property.
 		/// </summary>
 		/// <param name="property">This is the constant declared for the Motion type. Each property is different for each Motion Class.</param>
-		/// <example>td<pre><code class="LS2-snippet">Elipse motion = new Elipse(sprite, Directions.Vertical);motion.getProperty(Elipse.DEGREES);</code></pre></td>
+		/// <example>Elipse motion = new Elipse(sprite, Directions.Vertical);motion.getProperty(Elipse.DEGREES);</example>
 		/// <category>Elipse Motion</category>
 		public sealed override int getProperty(int property) {
 			switch (property) {

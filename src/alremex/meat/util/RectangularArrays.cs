@@ -15,7 +15,7 @@ namespace com.alremex.meat.util
 			return array;
 		}
 
-		public static byte[][] ReturnRectangularSbyteArray(int size1, int size2)
+		public static byte[][] ReturnRectangularByteArray(int size1, int size2)
 		{
 			byte[][] array = new byte[size1][];
 			for (int i = 0; i < size1; i++)
