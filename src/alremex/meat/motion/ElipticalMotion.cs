@@ -38,10 +38,10 @@ namespace com.alremex.meat.motion {
 					// The centre becomes the sprite's current location on this axis. Because
 					// sin(0) is 0, the sprite does not move when the motion starts.
 					Degrees = 0;
-					centre = (float)sprite.loc[0];  //Default centre is current sprite loc
+					centre = sprite.loc[0];  //Default centre is current sprite loc
 				} else {
 					Degrees = 0;
-					centre = (float)sprite.loc[1];  //Default centre is current sprite loc
+					centre = sprite.loc[1];  //Default centre is current sprite loc
 				}
 			}
 			ResetLocation();

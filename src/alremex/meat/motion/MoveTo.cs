@@ -185,7 +185,7 @@ namespace com.alremex.meat.motion {
                 return;
             }
 
-            MEATVector v = new MEATVector((float)stop - sprite.loc[0], (float)stop_y - sprite.loc[1]);
+            MEATVector v = new MEATVector((float)stop - sprite.loc[0], stop_y - sprite.loc[1]);
             float[] unit = v.Normalized;
 
             // Normalized vector always has length 1, so multiply by average speed

@@ -79,8 +79,8 @@ namespace com.alremex.meat.platform.android
         /// <summary>
         /// A non-forced interstitial is shown at most once per 180 seconds.
         /// </summary>
-        static int min_interstital_time_seconds = 180;
-        TimeSpan timespan_interstitials = TimeSpan.FromSeconds(min_interstital_time_seconds);
+        static int min_interstitial_time_seconds = 180;
+        TimeSpan timespan_interstitials = TimeSpan.FromSeconds(min_interstitial_time_seconds);
 
         public AndroidAdMobPlatform(Activity activity)
         {

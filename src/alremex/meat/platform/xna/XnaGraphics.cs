@@ -108,7 +108,7 @@ namespace com.alremex.meat.platform.xna
 			spriteBatch = new SpriteBatch(peer);
 			
 			tint_color = new Microsoft.Xna.Framework.Color();
-			tint_color.A = (byte)255;
+			tint_color.A = 255;
 			// Goes through the Tint setter so tint_color is filled from MEATColor.White.
 			Tint = MEATColor.White;
 		}

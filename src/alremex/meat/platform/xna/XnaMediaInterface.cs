@@ -4,6 +4,7 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
+using com.alremex.meat.media;
 
 namespace com.alremex.meat.platform.xna
 {
