@@ -823,7 +823,7 @@ namespace com.galvetia.genericarcade
 			catch (System.Exception)
 			{
 			}
-			format_message = new ParagraphFormat(movie.DefaultGraphicalFont.DefaultSpacing, 3, 26, MenuMovie.game_width - GRID_SIZE);
+			format_message = new ParagraphFormat(movie.DefaultGraphicalFont.DefaultSpacing, 3, ParagraphFormat.HALIGN_CENTER | ParagraphFormat.VALIGN_MIDDLE | ParagraphFormat.TEXTALIGN_BOTTOM, MenuMovie.game_width - GRID_SIZE);
 		}
 		//------------ABSTRACT METHODS--------------
 		
@@ -1305,7 +1305,7 @@ namespace com.galvetia.genericarcade
 				scene_hud.Bottom = Top;
 				scene_hud.Left = LAYOUT_H_OFFSET;
 
-                format_hud_message = new ParagraphFormat(HUDItem.initFont().DefaultSpacing, 3, 58, Movie.width);
+                format_hud_message = new ParagraphFormat(HUDItem.initFont().DefaultSpacing, 3, ParagraphFormat.HALIGN_CENTER | ParagraphFormat.VALIGN_MIDDLE | ParagraphFormat.TEXTALIGN_MIDDLE, Movie.width);
                 dtext_hud_message = new DrawableGraphicalText(HUDItem.initFont(), format_hud_message, "hud message", null);
 				sprite_hud_message = new Sprite(new Actor(dtext_hud_message));
 				sprite_hud_message.loc[0] = MenuMovie.game_width / 2;
@@ -1501,7 +1501,7 @@ namespace com.galvetia.genericarcade
 		}
 		
 		/// <summary>
-		/// Position 17 puts the label bottom-right with a "#" prefix. Any other position puts it
+		/// Position COMMAND_RIGHT puts the label bottom-right with a "#" prefix. Any other position puts it
 		/// bottom-left with "*". Prefixes are added only when LABEL_SOFTKEYS is on.
 		/// </summary>
 		public Sprite createSoftkeyLabel(Scene parent, int position, string label, short id)
@@ -1510,7 +1510,7 @@ namespace com.galvetia.genericarcade
 			switch (position)
 			{
 				
-				case 15: 
+				case Movie.COMMAND_LEFT: 
 				default: 
 					 
 					result = movie.createTextMessage(parent, (MenuMovie.LABEL_SOFTKEYS == false)?label: "*"+label, id, 0);
@@ -1519,7 +1519,7 @@ namespace com.galvetia.genericarcade
 					break;
 				
 				
-				case 17: 
+				case Movie.COMMAND_RIGHT: 
 					 
 					result = movie.createTextMessage(parent, (MenuMovie.LABEL_SOFTKEYS == false)?label: "#"+label, id, 0);
 					result.Bottom = parent.Bottom - parent.loc[1];

@@ -13,7 +13,7 @@ namespace com.galvetia.multipacks.generic
     private const short STATE_DISPLAY = 1, STATE_REGISTER = 2;
     private const short ID_DONE = 6021, ID_CANCEL = 6022, ID_REGISTER = 6023,
         ID_HOTSPOT_LEFT = 6024, ID_HOTSPOT_RIGHT = 6025, ID_HOTSPOT_UP = 6026, ID_HOTSPOT_DOWN = 6027;
-    private const int EXE_KEYCODE = 17, ENTER_KEYCODE = 35, EXIT_KEYCODE = 15, HUD_EXE_KEYCODE = 42;
+    private const int EXE_KEYCODE = Movie.COMMAND_RIGHT, ENTER_KEYCODE = Movie.KEY_POUND, EXIT_KEYCODE = Movie.COMMAND_LEFT, HUD_EXE_KEYCODE = Movie.KEY_STAR;
     private const int KEY_UP = 1, KEY_LEFT = 2, KEY_RIGHT = 5, KEY_DOWN = 6;
     private const int POINTER_HELD = 2, POINTER_CLICK_UP = 4;
     private const int LANGUAGE_THAI = 12046, SCENE_MAIN_MENU = 103, INPUT_AUTO_REPEAT = 8;
@@ -52,8 +52,8 @@ namespace com.galvetia.multipacks.generic
     internal TextEntry text_entry;
     private Image[] images;
     internal int auto_repeat;
-    internal ParagraphFormat score_format = new ParagraphFormat(-1, 1, 32, Movie.width);
-    internal ParagraphFormat name_format = new ParagraphFormat(-1, 1, 33, Movie.width);
+    internal ParagraphFormat score_format = new ParagraphFormat(-1, 1, ParagraphFormat.TEXTALIGN_TOP, Movie.width);
+    internal ParagraphFormat name_format = new ParagraphFormat(-1, 1, ParagraphFormat.HALIGN_RIGHT | ParagraphFormat.TEXTALIGN_TOP, Movie.width);
 
     public const short ID_HIGHSCORE_AGENT = 12071;
 
@@ -214,7 +214,7 @@ namespace com.galvetia.multipacks.generic
       // side by side.
       int total_name_width = rect.IntWidth * 2 + H_SPACING;
 
-      ParagraphFormat pf = new ParagraphFormat(-1, 1, 34, total_name_width);
+      ParagraphFormat pf = new ParagraphFormat(-1, 1, ParagraphFormat.HALIGN_CENTER | ParagraphFormat.TEXTALIGN_TOP, total_name_width);
 
       Sprite s = movie.createTextMessage(scene, movie.getProperty("G_ENTER_NAME", "enter your name"), 0, 0, new int[] { MenuMovie.GRID_SIZE, MenuMovie.GRID_SIZE, MenuMovie.GRID_SIZE, MenuMovie.GRID_SIZE * 3 });
 

@@ -116,7 +116,7 @@ namespace com.galvetia.multipacks.generic {
 		
 		internal static int AUDIO_MOVE = - 1;
 		internal static int AUDIO_SELECT = - 1;
-		public static readonly MEATColor MENU_JNGG_COLOR = new MEATColor((byte) 0, (byte) 0, (byte) 24);
+		public static readonly MEATColor MENU_JNGG_COLOR = new MEATColor(0, 0, 24);
 		
 		public readonly static int OPTION_WIDTH = - 8;
 		public readonly static int OPTION_HEIGHT = - 1;
@@ -608,7 +608,7 @@ namespace com.galvetia.multipacks.generic {
 			try {
 				MEAT.Platform.Debug("=== Load Playcount Stamp... ");
 				
-				in1 = new System.IO.BinaryReader((System.IO.Stream) MEAT.Platform.ReadFromStorage("PlaycountStamp"));
+				in1 = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("PlaycountStamp"));
 				playcountstamp = in1.ReadInt32();
 				next_rateme_prompt = in1.ReadInt32();
 				n_rateme_prompts = in1.ReadInt32();
@@ -667,7 +667,7 @@ namespace com.galvetia.multipacks.generic {
 		/// </summary>
 		private static void  loadPlaytimeStamp() {
 			try {
-				System.IO.BinaryReader in1 = new System.IO.BinaryReader((System.IO.Stream) MEAT.Platform.ReadFromStorage("PlaytimeStamp"));
+				System.IO.BinaryReader in1 = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("PlaytimeStamp"));
 				playtimestamp = in1.ReadInt64();
 				in1.Close();
 			} catch (System.Exception) {
@@ -1233,7 +1233,7 @@ namespace com.galvetia.multipacks.generic {
 			bool show_countdown = true;
 			upsell_countdown = 5;
 			current_scene = new Scene(0, 0, Movie.width, Movie.height);
-			current_scene.BgColor = new MEATColor((byte) 242, (byte) 95, (byte) 9);
+			current_scene.BgColor = new MEATColor(242, 95, 9);
 			System.Text.StringBuilder message = new System.Text.StringBuilder();
 			message.Append(getProperty("G_UPSELL"));
 			if (PLAYTIME_RESTRICTION > 0) {
@@ -1355,7 +1355,7 @@ namespace com.galvetia.multipacks.generic {
 					clip_set = false;
 				}
 			}
-			current_scene.decay((byte) 60);
+			current_scene.decay(60);
 		}
 
 		/// <summary>
@@ -1763,7 +1763,7 @@ namespace com.galvetia.multipacks.generic {
 		/// </summary>
 		public void  autoRemoveHighscores() {
 			scene_highscores.observer = this;
-			scene_highscores.setTimedEvent((short) 240, EVENT_REMOVE_HIGHSCORES);
+			scene_highscores.setTimedEvent(240, EVENT_REMOVE_HIGHSCORES);
 		}
 		
 		internal void  initSceneRegisterScore(int score) {
@@ -1968,12 +1968,12 @@ namespace com.galvetia.multipacks.generic {
 		/// is handed to createInstructionsSprite.
 		/// </summary>
 		private void  addInstructions(Scene scene, string string_start, int page) {
-			Sprite mif = null;
+			Sprite sprite_page_number = null;
 			if (mode != MODE_ABOUT_SCREEN) {
 				DrawableGraphicalText page_number = new DrawableGraphicalText(DefaultGraphicalFont, DefaultParagraphFormat, getProperty("G_INSTRUCTIONS", "instructions") + " " + (page + 1) + "/" + n_instructions, null);
-				mif = new Sprite(new Actor(page_number));
-				mif.Top = 0;
-				scene.addSprite(mif);
+				sprite_page_number = new Sprite(new Actor(page_number));
+				sprite_page_number.Top = 0;
+				scene.addSprite(sprite_page_number);
 			}
 			Vector newStrings = new Vector();
 			int startIndex = 0;
@@ -1989,8 +1989,8 @@ namespace com.galvetia.multipacks.generic {
 			
 			Enumeration e = newStrings.Elements();
 			float top;
-			if (mif != null) {
-				top = mif.Bottom + GRID_SIZE;
+			if (sprite_page_number != null) {
+				top = sprite_page_number.Bottom + GRID_SIZE;
 			} else {
 				top = 0;
 			}
@@ -2252,7 +2252,7 @@ namespace com.galvetia.multipacks.generic {
 			} else {
 				// text highscores
 				hiscore_digits_actor = new Actor(false);
-				ParagraphFormat lines = new ParagraphFormat(spacing, 0, 48, int.MaxValue);
+				ParagraphFormat lines = new ParagraphFormat(spacing, 0, ParagraphFormat.TEXTALIGN_MIDDLE, int.MaxValue);
 				for (int i = 0; i < 10; i++) {
 					DrawableGraphicalText digit = new DrawableGraphicalText(font_text, lines, System.Convert.ToString(i), null);
 					hiscore_digits_actor.addDrawable(digit);
@@ -3993,7 +3993,7 @@ namespace com.galvetia.multipacks.generic {
 			System.IO.BinaryReader in1 = null;
 			try
 			{
-				in1 = new System.IO.BinaryReader((System.IO.Stream) MEAT.Platform.ReadFromStorage("save_game"));
+				in1 = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("save_game"));
 				for (int k = 0; k < N_GAMES; k++)
 				{
 					hiscores[k] = in1.ReadInt32();
@@ -4045,7 +4045,7 @@ namespace com.galvetia.multipacks.generic {
 			System.IO.Stream save_file = null;
 			try
 			{
-				save_file = (System.IO.Stream) MEAT.Platform.WriteToStorage("save_game");
+				save_file = MEAT.Platform.WriteToStorage("save_game");
 				System.IO.BinaryWriter out1 = new System.IO.BinaryWriter(save_file);
 				for (int k = 0; k < N_GAMES; k++)
 				{
@@ -4268,7 +4268,7 @@ namespace com.galvetia.multipacks.generic {
 		/// </summary>
 		private void  initParagraphFormat() {
 			int spacing = DefaultTextSpacing;
-			format_text = new ParagraphFormat(spacing, 3, 26, Movie.width / 5 * 4);
+			format_text = new ParagraphFormat(spacing, 3, ParagraphFormat.HALIGN_CENTER | ParagraphFormat.VALIGN_MIDDLE | ParagraphFormat.TEXTALIGN_BOTTOM, Movie.width / 5 * 4);
 		}
 		
 		/// <summary>

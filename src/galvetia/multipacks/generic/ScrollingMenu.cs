@@ -388,7 +388,7 @@ namespace com.galvetia.multipacks.generic {
 				case 53: // 2) if FIRE has been pressed, then select the item which was highlighted.
 					// Both outcomes block input. A refused choice is freed again by the
 					// EVENT_SHAKE timer, and an accepted one by the parent calling deactivate() or
-					// by timer 12051.
+					// by timer ID_OPTIONS_DEACTIVATE.
 					if (parent.select(id, selection, column, row)) {
 						mode = MODE_ACTIVATE;
 					} else {
@@ -651,7 +651,7 @@ namespace com.galvetia.multipacks.generic {
 		/// </summary>
 		public virtual void timerEvent(Sprite sprite, int id) {
 			switch (id) {
-			case 12051: // deactivate and lit the arrows
+			case MenuMovie.ID_OPTIONS_DEACTIVATE: // deactivate and lit the arrows
 					deactivate();
 				break;
 			case EVENT_SHAKE: // reset the selection

@@ -197,9 +197,9 @@ namespace com.galvetia.multipacks.generic
         
         private bool hotspot_right_held = false;
         
-        private long last_pointer_down = (long)(0);
+        private long last_pointer_down = 0;
         
-        private long last_autorepeat = (long)(0);
+        private long last_autorepeat = 0;
 
          // used to help decide if the left/right arrows were
         // selected on the screen. 
@@ -1435,7 +1435,7 @@ namespace com.galvetia.multipacks.generic
                     sprite.observer = null;
                     break;
                 
-                case 12051:
+                case MenuMovie.ID_OPTIONS_DEACTIVATE:
                     
                     this.deactivate();
                     break;
