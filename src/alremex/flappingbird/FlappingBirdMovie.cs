@@ -103,12 +103,12 @@ namespace com.alremex.flappingbird
 			base.setup ();
 		}
 		
-		/// <summary>This callback is triggered by <see cref="com.galvetia.multipacks.generic.MenuMovie.initInstructionsSprites" /> whenever it is determined instructions should be regenerated.</summary>
+		/// <summary>This callback is triggered by <see cref="com.galvetia.multipacks.generic.MenuMovie.returnToMainMenuFromInstructions" /> whenever it is determined instructions should be regenerated.</summary>
 		protected internal override void flushInstructions () {
 			base.flushInstructions ();
 		}
 		
-		/// <summary>This callback is triggered by <see cref="com.galvetia.multipacks.generic.MenuMovie.initInstructionsSprites" /> to create a procedural sprite for the instructions page.</summary>
+		/// <summary>This callback is triggered by <see cref="com.galvetia.multipacks.generic.MenuMovie.addInstructions" /> to create a procedural sprite for the instructions page.</summary>
 		/// <param name="id">Reference to the procedural sprite's identification tag.</param>
 		/// <returns>Always <code>null</code>, as this game provides no procedural sprites.</returns>
 		public override com.alremex.meat.Sprite createInstructionsSprite (string id) {
@@ -139,7 +139,7 @@ namespace com.alremex.flappingbird
 			scene_isprites.loc[0] = -(right / 2);
 		}		
 		
-		/// <summary>This callback is triggered from <see cref="com.galvetia.multipacks.generic.MenuMovie.initGameScene" /> to obtain a MIDP game for a given Id No. based on information provided by this specific, game-family oriented Movie instance.</summary>
+		/// <summary>This callback is triggered from <see cref="com.galvetia.multipacks.generic.MenuMovie.initSceneStartGame" /> to obtain a MIDP game for a given Id No. based on information provided by this specific, game-family oriented Movie instance.</summary>
 		/// <param name="game">Parameter indicating for which mini-game to return the matching <see cref="com.galvetia.multipacks.generic.GenericGame" />-based instance.</param>
 		/// <returns>Instance of the MIDP game matching the Id No. passed as parameter.</returns>
 		public override com.galvetia.multipacks.generic.GenericGame getGame (int game) {
