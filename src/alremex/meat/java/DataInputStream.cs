@@ -24,11 +24,10 @@ namespace com.alremex.meat.java
             // stream that ends first throws EndOfStreamException.
             stream.ReadExactly(buffer, 0, 4);
 
-            int tmp = ((buffer[3] << 0) |
-                       (buffer[2] << 8) |
-                       (buffer[1] << 16) |
-                       (buffer[0] << 24));
-            return tmp;
+            return ((buffer[3] << 0) |
+                    (buffer[2] << 8) |
+                    (buffer[1] << 16) |
+                    (buffer[0] << 24));
         }
 
         public long ReadLong()
@@ -37,15 +36,14 @@ namespace com.alremex.meat.java
 
             // Each byte is widened to long before shifting; an int shift by 32 or more would lose
             // the upper bytes.
-            long tmp = (((long)buffer[7] << 0) |
-                        ((long)buffer[6] << 8) |
-                        ((long)buffer[5] << 16) |
-                        ((long)buffer[4] << 24) |
-                        ((long)buffer[3] << 32) |
-                        ((long)buffer[2] << 40) |
-                        ((long)buffer[1] << 48) |
-                        ((long)buffer[0] << 56));
-            return tmp;
+            return (((long)buffer[7] << 0) |
+                    ((long)buffer[6] << 8) |
+                    ((long)buffer[5] << 16) |
+                    ((long)buffer[4] << 24) |
+                    ((long)buffer[3] << 32) |
+                    ((long)buffer[2] << 40) |
+                    ((long)buffer[1] << 48) |
+                    ((long)buffer[0] << 56));
         }
 
         public int ReadByte()
@@ -75,8 +73,7 @@ namespace com.alremex.meat.java
 
         public string ReadUTF()
         {
-            string str = ReadJavaUTF();
-            return str;
+            return ReadJavaUTF();
         }
 
         public void Close()
