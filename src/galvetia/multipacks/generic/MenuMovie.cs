@@ -569,14 +569,14 @@ namespace com.galvetia.multipacks.generic {
 			
 			try {
 				System.IO.MemoryStream bytestream = new System.IO.MemoryStream();
-				System.IO.BinaryWriter out1 = new System.IO.BinaryWriter(bytestream);
-				out1.Write(playcountstamp);
-				out1.Write(next_rateme_prompt);
-				out1.Write(n_rateme_prompts);
-				out1.Write(next_adsell_prompt);
-				out1.Write(n_adsell_prompts);
-				out1.Write(last_version_rated);
-				out1.Close();
+				System.IO.BinaryWriter writer = new System.IO.BinaryWriter(bytestream);
+				writer.Write(playcountstamp);
+				writer.Write(next_rateme_prompt);
+				writer.Write(n_rateme_prompts);
+				writer.Write(next_adsell_prompt);
+				writer.Write(n_adsell_prompts);
+				writer.Write(last_version_rated);
+				writer.Close();
 				saveGame("PlaycountStamp", bytestream.ToArray());
 			} catch (System.Exception ex) {
 				MEAT.Platform.Debug(ex.ToString());
@@ -597,7 +597,7 @@ namespace com.galvetia.multipacks.generic {
 		/// short keeps whatever was read before the failure.
 		/// </summary>
 		private static void  loadPlaycountStamp() {
-			System.IO.BinaryReader in1 = null;
+			System.IO.BinaryReader reader = null;
 			playcountstamp = 0;
 			next_rateme_prompt = 8;
 			n_rateme_prompts = 0;
@@ -608,14 +608,14 @@ namespace com.galvetia.multipacks.generic {
 			try {
 				MEAT.Platform.Debug("=== Load Playcount Stamp... ");
 				
-				in1 = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("PlaycountStamp"));
-				playcountstamp = in1.ReadInt32();
-				next_rateme_prompt = in1.ReadInt32();
-				n_rateme_prompts = in1.ReadInt32();
-				next_adsell_prompt = in1.ReadInt32();
-				n_adsell_prompts = in1.ReadInt32();
-				last_version_rated = in1.ReadSingle();
-				in1.Close();
+				reader = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("PlaycountStamp"));
+				playcountstamp = reader.ReadInt32();
+				next_rateme_prompt = reader.ReadInt32();
+				n_rateme_prompts = reader.ReadInt32();
+				next_adsell_prompt = reader.ReadInt32();
+				n_adsell_prompts = reader.ReadInt32();
+				last_version_rated = reader.ReadSingle();
+				reader.Close();
 				
 				MEAT.Platform.Debug("Playcount: " + playcountstamp);
 				MEAT.Platform.Debug("Next Rate Me: " + next_rateme_prompt);
@@ -625,8 +625,8 @@ namespace com.galvetia.multipacks.generic {
 				MEAT.Platform.Debug("Last Version Rated: " + last_version_rated);
 				MEAT.Platform.Debug("");
 			} catch (System.Exception) {
-				if (in1 != null)
-					in1.Close();
+				if (reader != null)
+					reader.Close();
 			}
 			// A stored rated version older than the running one reopens rating prompts. With
 			// next_rateme_prompt at 0, the next game end without a highscore can show the prompt,
@@ -651,9 +651,9 @@ namespace com.galvetia.multipacks.generic {
 				playtimestamp += DateTimeHelperClass.CurrentUnixTimeMillis() - launchtimestamp;
 				
 				System.IO.MemoryStream bytestream = new System.IO.MemoryStream();
-				System.IO.BinaryWriter out1 = new System.IO.BinaryWriter(bytestream);
-				out1.Write(playtimestamp);
-				out1.Close();
+				System.IO.BinaryWriter writer = new System.IO.BinaryWriter(bytestream);
+				writer.Write(playtimestamp);
+				writer.Close();
 				saveGame("PlaytimeStamp", bytestream.ToArray());
 			} catch (System.Exception ex) {
 				MEAT.Platform.Debug(ex.ToString());
@@ -667,9 +667,9 @@ namespace com.galvetia.multipacks.generic {
 		/// </summary>
 		private static void  loadPlaytimeStamp() {
 			try {
-				System.IO.BinaryReader in1 = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("PlaytimeStamp"));
-				playtimestamp = in1.ReadInt64();
-				in1.Close();
+				System.IO.BinaryReader reader = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("PlaytimeStamp"));
+				playtimestamp = reader.ReadInt64();
+				reader.Close();
 			} catch (System.Exception) {
 				savePlaytimeStamp();
 			}		
@@ -1179,13 +1179,11 @@ namespace com.galvetia.multipacks.generic {
 					Vector vector = Movie.tokenize(imagename, '.');
 					string filename = "";
 					filename = vector.ElementAt(0) + suffix + "." + vector.ElementAt(1);
-					Image image = Movie.CreateImage(filename);
-					return image;
+					return Movie.CreateImage(filename);
 				}
 			} catch (System.Exception) {
 			}
-			Image image_normal = Movie.CreateImage(imagename);
-			return image_normal;
+			return Movie.CreateImage(imagename);
 		}
 		
 		protected internal virtual Image Splash1Image {
@@ -1442,8 +1440,7 @@ namespace com.galvetia.multipacks.generic {
 				
 				case ID_MENU_INSTRUCTIONS: 
 					instructions_page = x;
-					Sprite result = getInstructionsSprite(instructions_page);
-					return result;
+					return getInstructionsSprite(instructions_page);
 				}
 			return null;
 		}
@@ -3709,14 +3706,14 @@ namespace com.galvetia.multipacks.generic {
 		/// kept. When a read throws, a non-empty partial line is returned; otherwise the exception
 		/// propagates.
 		/// </summary>
-		public virtual string readLine(DataInputStream in1) {
+		public virtual string readLine(DataInputStream input) {
 			System.Text.StringBuilder line = new System.Text.StringBuilder();
 			int i;
 			char c;
 			try {
 				while (true) {
 					// read one line, use \n as line terminator
-					i = in1.ReadByte();
+					i = input.ReadByte();
 					c = (char) i;
 					if (c == 10) // endl
 					{
@@ -3742,37 +3739,35 @@ namespace com.galvetia.multipacks.generic {
 		}
 		
 		/// <summary>
-		/// Reads 1024-byte blocks until a block comes back short, so blocksize and the 0x0400
-		/// passed here must stay equal. Closes the input.
+		/// Reads blocks of blocksize bytes until a block comes back short. Closes the input.
 		/// </summary>
-		public static byte[] resourceToByteArray(System.IO.Stream in1) {
-			System.IO.MemoryStream out1 = new System.IO.MemoryStream();
+		public static byte[] resourceToByteArray(System.IO.Stream input) {
+			System.IO.MemoryStream output = new System.IO.MemoryStream();
 			byte[] dump = new byte[blocksize];
 			int temp;
 			do {
-				temp = Movie.loadDataBlock(in1, dump, 0x0400);
-				out1.Write(dump, 0, temp);
+				temp = Movie.loadDataBlock(input, dump, blocksize);
+				output.Write(dump, 0, temp);
 			} while (temp == blocksize);
-			in1.Close();
-			byte[] result = out1.ToArray();
-			return result;
+			input.Close();
+			return output.ToArray();
 		}
 		
 		/// <summary>
 		/// Each record is a 16-bit name length, the name bytes, then 8 bytes that are skipped. The
 		/// list ends at the first failed read, and the stream must support seeking.
 		/// </summary>
-		public static Vector getFilenamesFromBinary(System.IO.Stream in1) {
+		public static Vector getFilenamesFromBinary(System.IO.Stream input) {
 			Vector result = new Vector();
-			DataInputStream in2 = new DataInputStream(in1);
+			DataInputStream data_input = new DataInputStream(input);
 			try {
 				while (true) {
-					int tag = in2.ReadShort();
+					int tag = data_input.ReadShort();
 					byte[] filenamebytes = new byte[tag];
-					Movie.loadDataBlock(in1, filenamebytes, filenamebytes.Length);
+					Movie.loadDataBlock(input, filenamebytes, filenamebytes.Length);
 					string filename = StringHelperClass.NewString(filenamebytes);
 					result.AddElement(filename);
-					in1.Position += 8;
+					input.Position += 8;
 				}
 			} catch (System.Exception) {
 			}
@@ -3990,23 +3985,23 @@ namespace com.galvetia.multipacks.generic {
 		public virtual void loadHiscores()
 		{
 			hiscores = new int[N_GAMES];
-			System.IO.BinaryReader in1 = null;
+			System.IO.BinaryReader reader = null;
 			try
 			{
-				in1 = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("save_game"));
+				reader = new System.IO.BinaryReader(MEAT.Platform.ReadFromStorage("save_game"));
 				for (int k = 0; k < N_GAMES; k++)
 				{
-					hiscores[k] = in1.ReadInt32();
+					hiscores[k] = reader.ReadInt32();
 				}
-				MEAT.Platform.MediaInterface.MusicOn = in1.ReadBoolean();
-				MUSIC_VOLUME = in1.ReadInt32();
+				MEAT.Platform.MediaInterface.MusicOn = reader.ReadBoolean();
+				MUSIC_VOLUME = reader.ReadInt32();
 				MEAT.Platform.MediaInterface.MusicVolume = MUSIC_VOLUME;
-				MEAT.Platform.MediaInterface.FxOn = in1.ReadBoolean();
-				FX_VOLUME = in1.ReadInt32();
+				MEAT.Platform.MediaInterface.FxOn = reader.ReadBoolean();
+				FX_VOLUME = reader.ReadInt32();
 				MEAT.Platform.MediaInterface.FxVolume = FX_VOLUME;
-				language_id = in1.ReadInt16();
-				gaming_platform_highscore = in1.ReadInt32();
-				in1.Close();
+				language_id = reader.ReadInt16();
+				gaming_platform_highscore = reader.ReadInt32();
+				reader.Close();
 			}
 			catch (System.Exception)
 			{
@@ -4018,8 +4013,8 @@ namespace com.galvetia.multipacks.generic {
 				{
 					MEAT.Platform.MediaInterface.MusicOn = true;
 				}
-				if (in1 != null)
-					in1.Close();
+				if (reader != null)
+					reader.Close();
 			}
 			// Only the platform volume is zeroed while a channel is off. MUSIC_VOLUME and
 			// FX_VOLUME keep the saved level, so turning the sound back on restores it.
@@ -4046,18 +4041,18 @@ namespace com.galvetia.multipacks.generic {
 			try
 			{
 				save_file = MEAT.Platform.WriteToStorage("save_game");
-				System.IO.BinaryWriter out1 = new System.IO.BinaryWriter(save_file);
+				System.IO.BinaryWriter writer = new System.IO.BinaryWriter(save_file);
 				for (int k = 0; k < N_GAMES; k++)
 				{
-					out1.Write(hiscores[k]);
+					writer.Write(hiscores[k]);
 				}
-				out1.Write(MEAT.Platform.MediaInterface.MusicOn);
-				out1.Write(MUSIC_VOLUME);
-				out1.Write(MEAT.Platform.MediaInterface.FxOn);
-				out1.Write(FX_VOLUME);
-				out1.Write(language_id);
-				out1.Write(gaming_platform_highscore);
-				out1.Close();
+				writer.Write(MEAT.Platform.MediaInterface.MusicOn);
+				writer.Write(MUSIC_VOLUME);
+				writer.Write(MEAT.Platform.MediaInterface.FxOn);
+				writer.Write(FX_VOLUME);
+				writer.Write(language_id);
+				writer.Write(gaming_platform_highscore);
+				writer.Close();
 				return true;
 			}
 			catch (System.Exception)
@@ -4128,7 +4123,7 @@ namespace com.galvetia.multipacks.generic {
 		public virtual void  soundOn() {
 		}
 		
-		public virtual void  validateSavedGame(System.IO.BinaryReader in1) {
+		public virtual void  validateSavedGame(System.IO.BinaryReader reader) {
 		}
 		
 		/// <summary>
@@ -4397,9 +4392,9 @@ namespace com.galvetia.multipacks.generic {
 		/// </summary>
 		public static void saveGame(string name, byte[] bytes) {
 			System.IO.Stream save_file = MEAT.Platform.WriteToStorage(name);
-			System.IO.BinaryWriter out1 = new System.IO.BinaryWriter(save_file);
-			out1.Write(bytes);
-			out1.Close();
+			System.IO.BinaryWriter writer = new System.IO.BinaryWriter(save_file);
+			writer.Write(bytes);
+			writer.Close();
 		}
 		
 		public virtual System.IO.BinaryReader openRMSInput() {
