@@ -1210,10 +1210,10 @@ namespace com.galvetia.genericarcade
 				dtext_g.DrawLine(0, i, MenuMovie.game_width, i);
 			}
 			dtext.Color = null; // Quickly paint background, then remove static color fill.
-			Sprite temp1 = new Sprite(new Actor(dtext));
-			temp1.loc[0] = dtext_image.Width / 2;
-			temp1.Top = 0;
-			temp1.draw(0, 0, dtext_g);
+			Sprite sprite_text = new Sprite(new Actor(dtext));
+			sprite_text.loc[0] = dtext_image.Width / 2;
+			sprite_text.Top = 0;
+			sprite_text.draw(0, 0, dtext_g);
 			Sprite figure = new Sprite(new Actor(dtext_image));
 			int border = (GRID_SIZE / 12 != 0)?GRID_SIZE / 12:1;
 			MEATRectangle spr_rect = figure.Bounds;
@@ -1478,17 +1478,17 @@ namespace com.galvetia.genericarcade
 			scene_confirm = new Scene(0, 0, Movie.width, Movie.height);
 			// The prompt sprite has no observer; only the yes and no labels respond to pointer
 			// events.
-			Sprite temp1 = movie.createTextMessage(scene_confirm, movie.getProperty("G_INGAME_QUIT", "Are you sure you want to quit? Unsaved progress will be lost."), 0, 0);
+			Sprite label = movie.createTextMessage(scene_confirm, movie.getProperty("G_INGAME_QUIT", "Are you sure you want to quit? Unsaved progress will be lost."), 0, 0);
 			
-			temp1 = movie.createTextMessage(scene_confirm, (MenuMovie.LABEL_SOFTKEYS == false ?movie.getProperty("G_YES", "yes"): "# " +movie.getProperty("G_YES", "yes")), ID_QUIT, 0);
-			temp1.Bottom = MenuMovie.game_height - 1;
-			temp1.Right = MenuMovie.game_width - 1;
-			temp1.observer = this;
+			label = movie.createTextMessage(scene_confirm, (MenuMovie.LABEL_SOFTKEYS == false ?movie.getProperty("G_YES", "yes"): "# " +movie.getProperty("G_YES", "yes")), ID_QUIT, 0);
+			label.Bottom = MenuMovie.game_height - 1;
+			label.Right = MenuMovie.game_width - 1;
+			label.observer = this;
 			
-			temp1 = movie.createTextMessage(scene_confirm, (MenuMovie.LABEL_SOFTKEYS == false ? movie.getProperty("G_NO", "no") :"* " +  movie.getProperty("G_NO", "no")), ID_CANCEL_QUIT, 0);
-			temp1.Bottom = MenuMovie.game_height - 1;
-			temp1.Left = 0;
-			temp1.observer = this;
+			label = movie.createTextMessage(scene_confirm, (MenuMovie.LABEL_SOFTKEYS == false ? movie.getProperty("G_NO", "no") :"* " +  movie.getProperty("G_NO", "no")), ID_CANCEL_QUIT, 0);
+			label.Bottom = MenuMovie.game_height - 1;
+			label.Left = 0;
+			label.observer = this;
 			
 			movie.addSprite(scene_confirm);
 		}
