@@ -47,7 +47,7 @@ namespace com.alremex.flappingbird
             // Zero offset needs a single draw; splitting would produce a zero-width region.
             if (scroll_offset == 0)
             {
-                g.DrawImage(image, h + h_offset, v + v_offset, 20);
+                g.DrawImage(image, h + h_offset, v + v_offset, Graphics.TopLeft);
             }
             else
             {
@@ -57,7 +57,7 @@ namespace com.alremex.flappingbird
                                 image_width - scroll_offset, image_height,
                                 0,
                                 h + h_offset + scroll_offset, v + v_offset,
-                                20);
+                                Graphics.TopLeft);
 
                 // Right tail of the image wraps to the left edge: source x 70..100 lands at dest
                 // +0.
@@ -65,7 +65,7 @@ namespace com.alremex.flappingbird
                                 scroll_offset, image_height,
                                 0,
                                 h + h_offset, v + v_offset,
-                                20);
+                                Graphics.TopLeft);
             }
             return true;
         }
