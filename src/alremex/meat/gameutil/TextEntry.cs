@@ -458,9 +458,9 @@ namespace com.alremex.meat.gameutil
             }
             else if (select_active)
             {
-                // Action 8 and key 17 raise EVENT_SELECT, except from key 5, which keeps typing.
+                // FIRE and COMMAND_RIGHT raise EVENT_SELECT, except from KEY_NUM5, which keeps typing.
                 // Handling then carries on below.
-                if ((action == 8 && k != KeyStatus.KEY_NUM5) || k == 17)
+                if ((action == Movie.FIRE && k != KeyStatus.KEY_NUM5) || k == Movie.COMMAND_RIGHT)
                 {
                     parent.timerEvent(this, EVENT_SELECT);
                 }
@@ -473,8 +473,8 @@ namespace com.alremex.meat.gameutil
                     updateTextEntry();
                     return true;
                 case KeyStatus.KEY_STAR:
-                // Key code 16 also deletes.
-                case 16:
+                // KEY_DELETE also deletes.
+                case Movie.KEY_DELETE:
                     deleteChar();
                     updateTextEntry();
                     return true;

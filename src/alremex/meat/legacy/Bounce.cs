@@ -157,7 +157,7 @@ namespace com.alremex.meat.legacy
                 {
                     switch (mode)
                     {
-                        case 9:
+                        case STOP:
                             fp_loc = fp_min;
                             if (MotionEvent(Actions.Stop))
                             {
@@ -168,7 +168,7 @@ namespace com.alremex.meat.legacy
                                 return;
                             }
                             break;
-                        case 7:
+                        case WRAP:
                             int old_min = fp_min;
                             if (MotionEvent(Actions.Wrap))
                             {
@@ -211,7 +211,7 @@ namespace com.alremex.meat.legacy
                 {
                     switch (mode)
                     {
-                        case 9:
+                        case STOP:
                             fp_loc = fp_max;
                             if (MotionEvent(Actions.Stop))
                             {
@@ -222,7 +222,7 @@ namespace com.alremex.meat.legacy
                                 return;
                             }
                             break;
-                        case 7:
+                        case WRAP:
                             int old_max = fp_max;
                             if (MotionEvent(Actions.Wrap))
                             {
@@ -270,7 +270,7 @@ namespace com.alremex.meat.legacy
             {
                 case FP_VELOCITY:
                     return fp_velocity;
-                case 3:
+                case VELOCITY:
                     return FP.toIntRounded(fp_velocity);
                 case MAX_BOUNCES:
                     return max_bounces;
@@ -293,20 +293,20 @@ namespace com.alremex.meat.legacy
                     // velocity.
                     fp_max_velocity = Math.Abs(value);
                     break;
-                case 0:
+                case MAX_LIMIT:
                     max_limit = value;
-                    // Ids 0 and 1 set both the whole-pixel limit and its fixed-point form so the
+                    // MAX_LIMIT and MIN_LIMIT set both the whole-pixel limit and its fixed-point form so the
                     // two stay in step.
                     fp_max = FP.toFP(value);
                     break;
-                case 1:
+                case MIN_LIMIT:
                     min_limit = value;
                     fp_min = FP.toFP(value);
                     break;
                 case MAX_BOUNCES:
                     max_bounces = value;
                     break;
-                case 3:
+                case VELOCITY:
                     fp_velocity = FP.toFP(value);
                     break;
                 case FP_VELOCITY:
