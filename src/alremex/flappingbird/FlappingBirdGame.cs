@@ -711,8 +711,8 @@ public class FlappingBirdGame : com.galvetia.genericarcade.ArcadeGame
 		sprite_bird.observer = this;
 		bird_rotation = 2;
 		Elipse elipse = new Elipse(sprite_bird, Directions.Vertical);
-		elipse.setProperty(1022022, FP.toFP(GRID_SIZE/4));
-		elipse.setProperty(3, 24);
+		elipse.setProperty(Elipse.FP_RADIUS, FP.toFP(GRID_SIZE/4));
+		elipse.setProperty(LegacyMotion.VELOCITY, 24);
 		sprite_bird.VMotion = elipse;
 		addSprite(sprite_bird, CHANNEL_BIRD);
 		sprite_bird.Actor.thaw();
@@ -1502,22 +1502,23 @@ public class FlappingBirdGame : com.galvetia.genericarcade.ArcadeGame
 				break;
 			
 			// In the replay dialog, the first group of actions leaves to the menu and the second
-			// replays. The button handlers below send 15 and 17 for the same choices.
+			// replays. The button handlers below send COMMAND_LEFT and COMMAND_RIGHT for the same
+			// choices.
 			case STATE_REPLAY_DIALOG: 
 				switch (game_action)
 				{
 					
-					case 2: 
-					case 15: 
-					case 42: 
+					case Movie.LEFT: 
+					case Movie.COMMAND_LEFT: 
+					case Movie.KEY_STAR: 
 						sprite_softkey_left.kill();
 						sprite_softkey_right.kill();
 						movie.resetGame();
 						break;
 					
-					case 5: 
-					case 17: 
-					case 35: 
+					case Movie.RIGHT: 
+					case Movie.COMMAND_RIGHT: 
+					case Movie.KEY_POUND: 
 						replay();
 						break;
 				}
@@ -1674,7 +1675,7 @@ public class FlappingBirdGame : com.galvetia.genericarcade.ArcadeGame
 		
 		switch (event_type)
 		{
-			case 4:
+			case PointerEvent.POINTER_PRESSED:
 				switch (state)
 				{
 					case STATE_WAITING:
@@ -1696,16 +1697,16 @@ public class FlappingBirdGame : com.galvetia.genericarcade.ArcadeGame
 		{
 			return true;
 		}
-		if (event_type == 4)
+		if (event_type == PointerEvent.POINTER_PRESSED)
 		{
 			switch (sprite.ID)
 			{
 				case ID_EXIT:
-					keyPressed(15);
+					keyPressed(Movie.COMMAND_LEFT);
 					return true;
 				
 				case ID_TRY_AGAIN:
-					keyPressed(17);
+					keyPressed(Movie.COMMAND_RIGHT);
 					return true;
 			}
 		}

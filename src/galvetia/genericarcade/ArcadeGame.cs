@@ -879,11 +879,11 @@ namespace com.galvetia.genericarcade
 				return false;
 			if (base.pointerEvent(pe, event_type, x, y))
 				return true;
-			// While a message holds the game, an event of type 4 is turned into key 8. That key
+			// While a message holds the game, a press is turned into the FIRE key. That key
 			// then goes through keyDown's hold handling.
-			if ((state == STATE_HOLD) && event_type == 4)
+			if ((state == STATE_HOLD) && event_type == PointerEvent.POINTER_PRESSED)
 			{
-				keyDown(8);
+				keyDown(Movie.FIRE);
 				return true;
 			}
 			return false;
@@ -963,9 +963,9 @@ namespace com.galvetia.genericarcade
 			{
 				
 				case STATE_ERASE_GAME_CONFIRMATION: 
-					// 42 or action 15 chooses the saved game. If resuming throws, the saved game
-					// is abandoned and a new game starts.
-					if (k == 42 || ga == 42 || ga == 15)
+					// KEY_STAR or COMMAND_LEFT chooses the saved game. If resuming throws, the saved
+					// game is abandoned and a new game starts.
+					if (k == Movie.KEY_STAR || ga == Movie.KEY_STAR || ga == Movie.COMMAND_LEFT)
 					{
 						state = 0;
 						scene_confirm.kill();
@@ -983,7 +983,7 @@ namespace com.galvetia.genericarcade
 							startNewGame();
 						}
 					}
-					else if (k == 35 || ga == 35 || ga == 17)
+					else if (k == Movie.KEY_POUND || ga == Movie.KEY_POUND || ga == Movie.COMMAND_RIGHT)
 					{
 						state = 0;
 						removeEraseGameConfirmationBackground();
@@ -995,15 +995,15 @@ namespace com.galvetia.genericarcade
 				
 				
 				case STATE_QUIT_GAME_CONFIRMATION: 
-					// 42 or action 15 cancels quitting. The state from before the dialog is
-					// restored, and the movie is left paused.
-					if (k == 42 || ga == 42 || ga == 15)
+					// KEY_STAR or COMMAND_LEFT cancels quitting. The state from before the dialog
+					// is restored, and the movie is left paused.
+					if (k == Movie.KEY_STAR || ga == Movie.KEY_STAR || ga == Movie.COMMAND_LEFT)
 					{
 						endStateQuitGameConfirmation();
 						state = previous_state;
 						movie.pause(true);
 					}
-					else if (k == 35 || ga == 35 || ga == 17)
+					else if (k == Movie.KEY_POUND || ga == Movie.KEY_POUND || ga == Movie.COMMAND_RIGHT)
 					{
 						// Resetting last_ad_time to 0 forces displayAd past its minimum interval
 						// on quit.
@@ -1573,9 +1573,9 @@ namespace com.galvetia.genericarcade
 			// the caller's point. The limits let the sprite rise one grid above the top.
 			int start_v = Movie.Round(sprite.loc[1]);
 			LegacyMotion bounce = new Bounce(sprite, Directions.Vertical);
-			bounce.setProperty(3, -(GRID_SIZE / 4));
-			bounce.setProperty(10220222, 0);
-			bounce.setProperty(4, 10);
+			bounce.setProperty(LegacyMotion.VELOCITY, -(GRID_SIZE / 4));
+			bounce.setProperty(Bounce.MAX_BOUNCES, 0);
+			bounce.setProperty(LegacyMotion.MODE, LegacyMotion.CONTINUE);
 			sprite.VMotion = bounce;
 			sprite.setMotionLimits(0, -GRID_SIZE, Movie.width, 32767);
 			sprite.loc[1] = start_v;

@@ -105,14 +105,14 @@ namespace com.galvetia.genericarcade {
             }
             LegacyMotion vm = new Drop(this);
             // This scales by GRID_SIZE / 18 in fixed point, so a grid of 18 gives exactly 1.
-            vm.setProperty(21100210, FP.div(FP.toFP(GRID_SIZE), FP.toFP(18)));
+            vm.setProperty(Drop.FP_GRAVITY, FP.div(FP.toFP(GRID_SIZE), FP.toFP(18)));
             // Integer division happens first: a grid of 18 gives -(18 / 4) = -4.
-            vm.setProperty(10220220, FP.toFP(-(GRID_SIZE / 4)));
+            vm.setProperty(Drop.FP_VELOCITY, FP.toFP(-(GRID_SIZE / 4)));
             // Records the current vertical position. motionEvent reads it back on Stop to snap the
             // sprite.
-            vm.setProperty(21100213, FP.toFP(Movie.Round(loc[1])));
-            vm.setProperty(21100214, 0);
-            vm.setProperty(4, 9);
+            vm.setProperty(Drop.FP_GROUND, FP.toFP(Movie.Round(loc[1])));
+            vm.setProperty(Drop.MAX_BOUNCES, 0);
+            vm.setProperty(LegacyMotion.MODE, LegacyMotion.STOP);
             VMotion = vm;
             Actor = actor_jump;
             // Replaces any pending idle event while airborne.
@@ -126,11 +126,11 @@ namespace com.galvetia.genericarcade {
             // Unlike jump, this does not check VMotion and always replaces any running vertical
             // motion. The value set below starts at 0 instead of negative.
             LegacyMotion vm = new Drop(this);
-            vm.setProperty(21100210, FP.div(FP.toFP(GRID_SIZE), FP.toFP(18)));
-            vm.setProperty(10220220, 0);
-            vm.setProperty(21100213, FP.toFP(Movie.Round(loc[1])));
-            vm.setProperty(21100214, 0);
-            vm.setProperty(4, 10);
+            vm.setProperty(Drop.FP_GRAVITY, FP.div(FP.toFP(GRID_SIZE), FP.toFP(18)));
+            vm.setProperty(Drop.FP_VELOCITY, 0);
+            vm.setProperty(Drop.FP_GROUND, FP.toFP(Movie.Round(loc[1])));
+            vm.setProperty(Drop.MAX_BOUNCES, 0);
+            vm.setProperty(LegacyMotion.MODE, LegacyMotion.CONTINUE);
             VMotion = vm;
             Actor = actor_jump;
             setTimedEvent(0, EVENT_NONE);
@@ -161,7 +161,7 @@ namespace com.galvetia.genericarcade {
                 if (motion.Direction == com.alremex.meat.Directions.Vertical) {
                     // Snaps back to the recorded start position so rounding during the motion
                     // leaves no drift.
-                    loc[1] = FP.toInt(((com.alremex.meat.legacy.LegacyMotion)VMotion).getProperty(21100213));
+                    loc[1] = FP.toInt(((com.alremex.meat.legacy.LegacyMotion)VMotion).getProperty(Drop.FP_GROUND));
 
                     VMotion = null;
                     Actor = actor_stationary;

@@ -85,13 +85,13 @@ public virtual Image toImage() {
         g.Clear();        
     }
     switch(format.HAlignment) {
-    case 0:	
+    case ParagraphFormat.HALIGN_LEFT:	
 	sprite.loc[0] = 0;
 	break;
-    case 1:
+    case ParagraphFormat.HALIGN_RIGHT:
 	sprite.loc[0] = width;
 	break;
-    case 2:
+    case ParagraphFormat.HALIGN_CENTER:
 	sprite.loc[0] = width/2;
 	break;
     }

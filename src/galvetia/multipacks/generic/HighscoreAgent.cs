@@ -588,10 +588,10 @@ namespace com.galvetia.multipacks.generic
         }
 
         LegacyMotion bounce = new Bounce(scoreSprite, Directions.Vertical);
-        bounce.setProperty(1, bottom);
-        bounce.setProperty(4, 9);
-        bounce.setProperty(10220222, 0);
-        bounce.setProperty(3, -MenuMovie.GRID_SIZE / 2);
+        bounce.setProperty(LegacyMotion.MIN_LIMIT, bottom);
+        bounce.setProperty(LegacyMotion.MODE, LegacyMotion.STOP);
+        bounce.setProperty(Bounce.MAX_BOUNCES, 0);
+        bounce.setProperty(LegacyMotion.VELOCITY, -MenuMovie.GRID_SIZE / 2);
         scoreSprite.VMotion = bounce;
 
         scene.addSprite(scoreSprite);

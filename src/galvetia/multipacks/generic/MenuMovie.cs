@@ -3551,12 +3551,12 @@ namespace com.galvetia.multipacks.generic {
 			if (TOUCHSCREEN_SUPPORTED == false) {
 				return false;
 			}
-			if (event_type == 1) {
+			if (event_type == PointerEvent.POINTER_RELEASED) {
 				touchscreen_up_held = false;
 				touchscreen_down_held = false;
 				return false;
 			}
-			if (event_type == 2) {
+			if (event_type == PointerEvent.POINTER_MOVED) {
 				if (mode == MODE_INSTRUCTIONS) {
 					int dx = x - last_pointer_x;
 					int dy = y - last_pointer_y;
@@ -3576,7 +3576,7 @@ namespace com.galvetia.multipacks.generic {
 				last_pointer_y = y;
 				return false;
 			}
-			if (event_type == 8 || event_type == 16) {
+			if (event_type == PointerEvent.POINTER_ENTER || event_type == PointerEvent.POINTER_EXIT) {
 				return false;
 			}
 			last_pointer_x = x;

@@ -145,15 +145,15 @@ namespace com.galvetia.multipacks.generic {
 			
 			selection_h_motion = new Bounce(selection, Directions.Horizontal);
 			selection_h_motion.setProperty(LegacyMotion.MSECS, 7);
-			selection_h_motion.setProperty(10220222, 0);
-			selection_h_motion.setProperty(3, 0);
+			selection_h_motion.setProperty(Bounce.MAX_BOUNCES, 0);
+			selection_h_motion.setProperty(LegacyMotion.VELOCITY, 0);
 			
 			selection.HMotion = selection_h_motion;
 			
 			selection_v_motion = new Bounce(selection, Directions.Vertical);
 			selection_v_motion.setProperty(LegacyMotion.MSECS, 7);
-			selection_v_motion.setProperty(10220222, 0);
-			selection_v_motion.setProperty(3, 0);
+			selection_v_motion.setProperty(Bounce.MAX_BOUNCES, 0);
+			selection_v_motion.setProperty(LegacyMotion.VELOCITY, 0);
 
 			selection.VMotion = selection_v_motion;
 			
@@ -353,12 +353,12 @@ namespace com.galvetia.multipacks.generic {
 				 int fp_new = FP_START_VEL;
 				 fp_acceleration = FP_ACCELERATE;
 				switch (action) { // 1) decide in which direction we need to move the highlighting window according to the key pressed;
-				case 1: // up
-				case 50:
-				case 6: // down
-				case 56:
+				case Movie.UP:
+				case Movie.KEY_NUM2:
+				case Movie.DOWN:
+				case Movie.KEY_NUM8:
 					if (n_rows > 1) {
-						if (action == 1 || action == 50) {
+						if (action == Movie.UP || action == Movie.KEY_NUM2) {
 							fp_new = - FP_START_VEL;
 							fp_acceleration = - FP_ACCELERATE;
 						}
@@ -366,26 +366,26 @@ namespace com.galvetia.multipacks.generic {
 						// Otherwise a limit narrowed by an earlier wrap or shake would stop the
 						// slide early.
 						VLimits = true;
-						selection_v_motion.setProperty(10220220, fp_new);
+						selection_v_motion.setProperty(Bounce.FP_VELOCITY, fp_new);
 						mode = MODE_SWITCH; // From this time until the motion object sends "motionEvent(stop)" we know the window is moving and don't allow any input.
 					}
 					break;
-				case 2: // left
-				case 52:
-				case 5: // right
-				case 54:
+				case Movie.LEFT:
+				case Movie.KEY_NUM4:
+				case Movie.RIGHT:
+				case Movie.KEY_NUM6:
 					if (n_columns > 1) {
-						if (action == 2 || action == 52) {
+						if (action == Movie.LEFT || action == Movie.KEY_NUM4) {
 							fp_new = - FP_START_VEL;
 							fp_acceleration = - FP_ACCELERATE;
 						}
 						HLimits = true;
-						selection_h_motion.setProperty(10220220, fp_new);
+						selection_h_motion.setProperty(Bounce.FP_VELOCITY, fp_new);
 						mode = MODE_SWITCH;
 					}
 					break;
-				case 8: // fire
-				case 53: // 2) if FIRE has been pressed, then select the item which was highlighted.
+				case Movie.FIRE:
+				case Movie.KEY_NUM5: // 2) if FIRE has been pressed, then select the item which was highlighted.
 					// Both outcomes block input. A refused choice is freed again by the
 					// EVENT_SHAKE timer, and an accepted one by the parent calling deactivate() or
 					// by timer ID_OPTIONS_DEACTIVATE.
@@ -442,10 +442,10 @@ namespace com.galvetia.multipacks.generic {
 			// The shake swings GRID_SIZE / 6 to each side of the current position. With a grid of
 			// 24, that is 4 pixels left and right. EVENT_SHAKE restores the centre after
 			// SHAKE_DELAY.
-			selection_h_motion.setProperty(3, MenuMovie.GRID_SIZE / 3);
+			selection_h_motion.setProperty(LegacyMotion.VELOCITY, MenuMovie.GRID_SIZE / 3);
 			selection_h_motion.setProperty(LegacyMotion.LEFT, Movie.Round(selection.loc[0] - MenuMovie.GRID_SIZE / 6));
 			selection_h_motion.setProperty(LegacyMotion.RIGHT, Movie.Round(selection.loc[0] + MenuMovie.GRID_SIZE / 6));
-			selection_h_motion.setProperty(10220222, 127);
+			selection_h_motion.setProperty(Bounce.MAX_BOUNCES, 127);
 			selection.setTimedEvent(SHAKE_DELAY, EVENT_SHAKE);
 		}
 
@@ -508,37 +508,37 @@ namespace com.galvetia.multipacks.generic {
 			if (sprite != selection) {
 				return true;
 			}
-			if (mode == 1) { /* mode1 - Scrolling window */
-				int hvel = selection_h_motion.getProperty(10220220);
-				int vvel = selection_v_motion.getProperty(10220220);
+			if (mode == MODE_SWITCH) { /* mode1 - Scrolling window */
+				int hvel = selection_h_motion.getProperty(Bounce.FP_VELOCITY);
+				int vvel = selection_v_motion.getProperty(Bounce.FP_VELOCITY);
 				if (hvel != 0) { // accelerates when moving horizontally
 					// Acceleration is applied only if the new speed stays at or above the start
 					// velocity in magnitude. With 16 and a step of -6 after a wrap, 22 becomes 16
 					// and then holds there. The speed never drops below the start velocity or
 					// reverses.
 					if (hvel + fp_acceleration >= FP_START_VEL || hvel + fp_acceleration <= - FP_START_VEL) {
-						selection_h_motion.setProperty(10220220, hvel + fp_acceleration); // accelerate by fp_acceleration
+						selection_h_motion.setProperty(Bounce.FP_VELOCITY, hvel + fp_acceleration); // accelerate by fp_acceleration
 					}
 				} else if (vvel != 0) { // accelerates when moving vertically
 					if (vvel + fp_acceleration >= FP_START_VEL || vvel + fp_acceleration <= - FP_START_VEL) {
-						selection_v_motion.setProperty(10220220, vvel + fp_acceleration);
+						selection_v_motion.setProperty(Bounce.FP_VELOCITY, vvel + fp_acceleration);
 					}
 				}
 			}
-			else if (mode == 2) {
+			else if (mode == MODE_SELECT) {
 				// Only one held hotspot repeats per update. Each repeat goes through keyDown, so
 				// it is dropped unless the mode is MODE_SELECT again.
 				if (hotspot_up_held && autorepeat()) {
-					keyDown(1); // up
+					keyDown(Movie.UP);
 				}
 				else if (hotspot_down_held && autorepeat()) {
-					keyDown(6); // down
+					keyDown(Movie.DOWN);
 				}
 				else if (hotspot_left_held && autorepeat()) {
-					keyDown(2); // left
+					keyDown(Movie.LEFT);
 				}
 				else if (hotspot_right_held && autorepeat()) {
-					keyDown(5); // right
+					keyDown(Movie.RIGHT);
 				}
 			}
 			return true;
@@ -561,7 +561,7 @@ namespace com.galvetia.multipacks.generic {
 				fp_acceleration = - fp_acceleration; // deccelerating now
 				switch (motion.Direction) {
 				case Directions.Horizontal:
-					if (selection_h_motion.getProperty(3) < 0) { // wraps to the left --> hits left wall
+					if (selection_h_motion.getProperty(LegacyMotion.VELOCITY) < 0) { // wraps to the left --> hits left wall
 						// The entry-side limit is pinned to the centre so that the incoming button
 						// stops there. The non-forcing HLimits and VLimits calls below keep that
 						// pinned value.
@@ -583,7 +583,7 @@ namespace com.galvetia.multipacks.generic {
 					selection_h_motion.setProperty(LegacyMotion.MSECS, 9); // make it move slower
 					break;
 				case Directions.Vertical:
-					if (selection_v_motion.getProperty(3) < 0) { // wraps to down --> hits top wall
+					if (selection_v_motion.getProperty(LegacyMotion.VELOCITY) < 0) { // wraps to down --> hits top wall
 						selection_v_motion.setProperty(LegacyMotion.LEFT, centre_y);
 						row++;
 						if (row == n_rows) {
@@ -622,9 +622,9 @@ namespace com.galvetia.multipacks.generic {
 				// widget that accepts input again.
 				mode = MODE_SELECT; // mode is probably MODE_SWITCH here
 				
-				selection_h_motion.setProperty(3, 0);
+				selection_h_motion.setProperty(LegacyMotion.VELOCITY, 0);
 				selection_h_motion.setProperty(LegacyMotion.MSECS, 7);
-				selection_v_motion.setProperty(3, 0);
+				selection_v_motion.setProperty(LegacyMotion.VELOCITY, 0);
 				selection_v_motion.setProperty(LegacyMotion.MSECS, 7);
 				HLimits = true;
 				VLimits = true;
@@ -663,8 +663,8 @@ namespace com.galvetia.multipacks.generic {
 				HLimits = true;
 				VLimits = true;
 				
-				selection_h_motion.setProperty(10220222, 0);
-				selection_h_motion.setProperty(3, 0);
+				selection_h_motion.setProperty(Bounce.MAX_BOUNCES, 0);
+				selection_h_motion.setProperty(LegacyMotion.VELOCITY, 0);
 				
 				arrows.show();
 				arrows.flash(FLASH_FREQ);
@@ -683,10 +683,10 @@ namespace com.galvetia.multipacks.generic {
 				return false;
 			}
 			switch (event_type) {
-			case 16:
+			case PointerEvent.POINTER_EXIT:
 				hotspot_left_held = hotspot_right_held = hotspot_up_held = hotspot_down_held = false;
 				break;
-			case 2:
+			case PointerEvent.POINTER_MOVED:
 				if (sprite == selection) {
 					// A swipe fires at most once per press. The distance is compared against the
 					// position stored at the previous move event.
@@ -699,17 +699,17 @@ namespace com.galvetia.multipacks.generic {
 					last_pointer_action[1] = y - this.loc[1];
 				}
 				break;
-			case 1:
+			case PointerEvent.POINTER_RELEASED:
 				hotspot_left_held = hotspot_right_held = hotspot_up_held = hotspot_down_held = false;
 				// A tap on the selection fires only on release, only if the press began on it, and
 				// only if no swipe happened during the press.
 				if (sprite == selection && pointer_down_on_selection && !swiped) {
-					keyDown(8); // fire
+					keyDown(Movie.FIRE);
 					return true;
 				}
 				swiped = false;
 				break;
-			case 4:
+			case PointerEvent.POINTER_PRESSED:
 				// The press time starts the autorepeat clock, and last_autorepeat of 0 marks that
 				// no repeat has happened yet.
 				last_pointer_down = DateTimeHelperClass.CurrentUnixTimeMillis();
@@ -727,19 +727,19 @@ namespace com.galvetia.multipacks.generic {
 				// for repeats.
 				switch (sprite.ID) {
 				case ID_HOTSPOT_LEFT:
-					keyDown(2);
+					keyDown(Movie.LEFT);
 					hotspot_left_held = true;
 					return true;
 				case ID_HOTSPOT_RIGHT:
-					keyDown(5);
+					keyDown(Movie.RIGHT);
 					hotspot_right_held = true;
 					return true;
 				case ID_HOTSPOT_UP:
-					keyDown(1);
+					keyDown(Movie.UP);
 					hotspot_up_held = true;
 					return true;
 				case ID_HOTSPOT_DOWN:
-					keyDown(6);
+					keyDown(Movie.DOWN);
 					hotspot_down_held = true;
 					return true;
 				}
@@ -799,20 +799,20 @@ namespace com.galvetia.multipacks.generic {
 				// 24 that is 12 pixels. The horizontal direction is checked first.
 				if (System.Math.Abs(dx) > MenuMovie.GRID_SIZE / 2) {
 					if (dx > 0) {
-						keyDown(5);
+						keyDown(Movie.RIGHT);
 					}
 					else {
-						keyDown(2);
+						keyDown(Movie.LEFT);
 					}
 					swiped = true;
 					return true;
 				}
 				if (System.Math.Abs(dy) > MenuMovie.GRID_SIZE / 2) {
 					if (dy > 0) {
-						keyDown(6);
+						keyDown(Movie.DOWN);
 					}
 					else {
-						keyDown(1);
+						keyDown(Movie.UP);
 					}
 					swiped = true;
 					return true;
