@@ -458,8 +458,8 @@ namespace com.alremex.meat.gameutil
             }
             else if (select_active)
             {
-                // FIRE and COMMAND_RIGHT raise EVENT_SELECT, except from KEY_NUM5, which keeps typing.
-                // Handling then carries on below.
+                // FIRE and COMMAND_RIGHT raise EVENT_SELECT, except from KEY_NUM5, which keeps
+                // typing. Handling then carries on below.
                 if ((action == Movie.FIRE && k != KeyStatus.KEY_NUM5) || k == Movie.COMMAND_RIGHT)
                 {
                     parent.timerEvent(this, EVENT_SELECT);

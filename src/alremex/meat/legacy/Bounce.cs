@@ -295,8 +295,8 @@ namespace com.alremex.meat.legacy
                     break;
                 case MAX_LIMIT:
                     max_limit = value;
-                    // MAX_LIMIT and MIN_LIMIT set both the whole-pixel limit and its fixed-point form so the
-                    // two stay in step.
+                    // MAX_LIMIT and MIN_LIMIT set both the whole-pixel limit and its fixed-point
+                    // form so the two stay in step.
                     fp_max = FP.toFP(value);
                     break;
                 case MIN_LIMIT:
