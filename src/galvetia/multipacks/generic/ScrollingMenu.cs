@@ -508,7 +508,7 @@ namespace com.galvetia.multipacks.generic {
 			if (sprite != selection) {
 				return true;
 			}
-			if (mode == MODE_SWITCH) { /* mode1 - Scrolling window */
+			if (mode == MODE_SWITCH) { /* Scrolling window */
 				int hvel = selection_h_motion.getProperty(Bounce.FP_VELOCITY);
 				int vvel = selection_v_motion.getProperty(Bounce.FP_VELOCITY);
 				if (hvel != 0) { // accelerates when moving horizontally
